@@ -1,0 +1,218 @@
+using UnityEngine;
+
+public class Line  {
+	public Vector2 a, b;
+}
+
+public static class BresenhamLine {
+	
+	public static void drawLineOnTexture(Texture2D texture, Line line, Color color, int thick) { 
+		drawLineOnTexture(texture, (int)line.a.x, (int)line.a.y, (int)line.b.x, (int)line.b.y, color, thick);
+	}
+	
+	/// <summary>
+	/// Bresenham line with thickness. x is reused as the span width: thick divided by cos (mostly
+	/// horizontal) or sin (mostly vertical) of the slope angle, at least 1. At 45 degrees, thick 2
+	/// gives width 2.
+	/// </summary>
+	public static void drawLineOnTexture(Texture2D texture, int x1, int y1, int x2, int y2, Color color, int thick) 
+	{
+	        int x, y, dx, dy, dx2, dy2, error;
+	 
+	        dx = Mathf.Abs(x2 - x1);
+	        dy = Mathf.Abs(y2 - y1);
+	 
+	        if(dy <= dx)
+	        {
+	                if(dx == 0 && dy == 0)
+	                {
+	                        x = 1;
+	                }
+	                else
+	                {
+	                        double cossin = Mathf.Cos(Mathf.Atan2((float)dy, (float)dx));
+	                        if(cossin != 0)
+	                        {
+	                                x = (int)(thick / cossin);
+	                        }
+	                        else 
+	                        {
+	                                x = 1;
+	                        }
+	 
+	                        if(x == 0)
+	                        {
+	                                x = 1;
+	                        }
+	                }
+	                        // Mostly-horizontal case. It steps along x from the lower end and
+	                        // paints a vertical span of width pixels centred on the line.
+	                        error = 2 * dy - dx;
+	                        dy2 = 2 * dy;
+	                        dx2 = 2 * (dy - dx);
+	                        int[] xs = new int[4];
+	                        // Packs start x, start y, direction and end x, so the loop always runs
+	                        // in increasing x.
+	                        if(x1 > x2)
+	                        {
+	                                xs[0] = x2;
+	                                xs[1] = y2;
+	                                xs[2] = -1;
+	                                xs[3] = x1;
+	                        }
+	                        else
+	                        {
+	                                xs[0] = x1;
+	                                xs[1] = y1;
+	                                xs[2] = 1;
+	                                xs[3] = x2;
+	                        }
+	                        int beginy = xs[1] - x/2;
+	                        int endy;
+	                        for(y = beginy, endy = beginy + x; y < endy; y++)
+	                        {
+								// Pixels that are already fully opaque are left alone, so earlier
+								// opaque strokes win.
+								if(texture.GetPixel(xs[0], y).a != 1.0f)
+									texture.SetPixel(xs[0], y, color);
+	                        }
+	                        // The sign says whether y rises or falls as x increases from the start
+	                        // point.
+	                        if((y2 - y1) * xs[2] > 0)
+	                        {
+	                                while(xs[0] < xs[3])
+	                                {
+	                                        xs[0]++;
+	                                        if(error < 0)
+	                                        {
+	                                               error += dy2;
+	                                        }
+	                                        else
+	                                        {
+	                                                xs[1]++;
+	                                                error += dx2;
+	                                        }
+	                                        beginy = xs[1] - (x/2);
+	                                        for(y = beginy, endy = beginy + x; y < endy; y++)
+	                                        {
+	                                               	if(texture.GetPixel(xs[0], y).a != 1.0f)
+														texture.SetPixel(xs[0], y, color);
+	                                        }
+	                                }
+	                        }
+	                        else
+	                        {
+	                                while(xs[0] < xs[3])
+	                                {
+	                                        xs[0]++;
+	                                        if(error < 0)
+	                                        {
+	                                               error += dy2;
+	                                        }
+	                                        else
+	                                        {
+	                                                xs[1]--;
+	                                                error += dx2;
+	                                        }
+	                                        beginy = xs[1] - (x/2);
+	                                        for(y = beginy, endy = beginy + x; y < endy; y++)
+	                                        {
+	                                               	if(texture.GetPixel(xs[0], y).a != 1.0f)
+														texture.SetPixel(xs[0], y, color);
+	                                        }
+	                                }
+	                        }
+	        }
+	        else
+	        {
+	                double cossin = Mathf.Sin(Mathf.Atan2((float)dy, (float)dx));
+	                if(cossin != 0)
+	                {
+	                        x = (int)(thick / cossin);
+	                }
+	                else
+	                {
+	                        x = 1;
+	                }
+	 
+	                if(x == 0)
+	                {
+	                        x = 1;
+	                }
+
+			// Mostly-vertical case: the same scheme with x and y swapped, painting horizontal
+			// spans.
+			error = 2 * dx - dy;
+			dx2 = 2 * dx;
+			dy2 = 2 * (dx - dy);
+			int[] widths = new int[4];
+			if(y1 > y2)
+			{
+				widths[0] = y2;
+				widths[1] = x2;
+				widths[2] = y1;
+				widths[3] = -1;
+			}
+			else
+			{
+				widths[0] = y1;
+				widths[1] = x1;
+				widths[2] = y2;
+				widths[3] = 1;
+			}
+			int begin = widths[1] - x/2;
+			int end;
+			for(y = begin, end = begin + x; y < end; y++)
+			{
+				if(texture.GetPixel(y, widths[0]).a != 1.0f)
+					texture.SetPixel(y, widths[0], color);
+			}
+			if((x2 - x1) * widths[3] > 0)
+			{
+				while(widths[0] < widths[2])
+				{
+					widths[0]++;
+					if(error < 0)
+					{
+						error += dx2;
+					}
+					else
+					{
+						widths[1]++;
+						error += dy2;
+					}
+					begin = widths[1] - x/2;
+					for(y = begin, end = begin + x; y < end; y++)
+					{
+						if(texture.GetPixel(y, widths[0]).a != 1.0f)
+						{
+							texture.SetPixel(y, widths[0], color);
+						}
+					}
+				}
+			}
+			else
+			{
+				while(widths[0] < widths[2])
+				{
+					widths[0]++;
+					if(error < 0)
+					{
+						error += dx2;
+					}
+					else
+					{
+						widths[1]--;
+						error += dy2;
+					}
+					begin = widths[1] - x/2;
+					for(y = begin, end = begin + x; y < end; y++)
+					{
+						if(texture.GetPixel(y, widths[0]).a != 1.0f)
+							texture.SetPixel(y, widths[0], color);
+					}
+				}
+			}
+	}
+}
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class GAEmptyLogger : IGALogger 
+{
+	public GAEmptyLogger()
+	{
+		
+	}
+
+
+	public void log (string data)
+	{
+	}
+
+    public void logStartRequest(string url)
+    {
+    }
+
+    public void logSuccessfulRequest(string url)
+    {
+    }
+
+    public void logFailedRequest(string url, string error)
+    {
+    }
+}
