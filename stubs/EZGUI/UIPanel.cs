@@ -1,0 +1,14 @@
+// Stand-in for EZ GUI's UIPanel and UIPanelManager.SHOW_MODE: a transition brings the panel in
+// (activates it and its children) or dismisses it (deactivates them).
+using UnityEngine;
+
+public static class UIPanelManager {
+	public enum SHOW_MODE { BringInForward, BringInBack, DismissForward, DismissBack }
+}
+
+public class UIPanel : MonoBehaviour {
+	public void StartTransition(UIPanelManager.SHOW_MODE mode) {
+		bool bringIn = mode == UIPanelManager.SHOW_MODE.BringInForward || mode == UIPanelManager.SHOW_MODE.BringInBack;
+		gameObject.SetActiveRecursively(bringIn);
+	}
+}

@@ -1,0 +1,6 @@
+// Stand-in for EZ GUI's UIRadioBtn: keeps whether it is selected.
+using UnityEngine;
+
+public class UIRadioBtn : MonoBehaviour {
+	public bool Value;
+}
