@@ -1,0 +1,8 @@
+/// <summary>
+/// The state of the WorkoutProcessor.
+/// </summary>
+public enum WorkoutProcessingState {
+	idle,
+	inprocess,
+	paused
+}
