@@ -133,7 +133,7 @@ public class LoginPanelController : MonoBehaviour {
 	void loginWasPressed() {
 		string username = ((Transform)userNameField.transform).GetComponent<UITextField>().Text;
 		username = username.ToLower();
-		string password = ((Transform)passwordField.transform).GetComponent<UITextField>().Text;
+		string password = truePassword_;
 		if ((username.Length > 0) && (password.Length > 0)) {
 			login(username, password);
 			removeAllChildren();

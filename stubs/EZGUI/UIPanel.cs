@@ -1,5 +1,5 @@
 // Stand-in for EZ GUI's UIPanel and UIPanelManager.SHOW_MODE: a transition brings the panel in
-// (activates it and its children) or dismisses it (deactivates them).
+// (activates it) or dismisses it (deactivates it); its children keep their own flags.
 using UnityEngine;
 
 public static class UIPanelManager {
@@ -9,6 +9,6 @@ public static class UIPanelManager {
 public class UIPanel : MonoBehaviour {
 	public void StartTransition(UIPanelManager.SHOW_MODE mode) {
 		bool bringIn = mode == UIPanelManager.SHOW_MODE.BringInForward || mode == UIPanelManager.SHOW_MODE.BringInBack;
-		gameObject.SetActiveRecursively(bringIn);
+		gameObject.SetActive(bringIn);
 	}
 }
