@@ -1,40 +1,6 @@
-using UnityEngine;
-
 /// <summary>
-/// The inhale phase. Begin, end and progress are broadcast to the notification target as
-/// inhaleStepDidBegin(this), inhaleStepDidEnd(this) and inhaleStepDidProgress(data);
-/// the other hooks are empty.
+/// The inhale phase: its messages are inhaleStepDidBegin, inhaleStepDidEnd and inhaleStepDidProgress.
 /// </summary>
-public class InhaleActivity : ActivityStep {
-  public InhaleActivity(string n, float d, int r) : base() {
-    name = n;
-    duration = d;
-    ratio = r;
-  }
-  
-	override 
-  public void stepWillBegin(GameObject notificationTarget) {}
-	override 
-  public void stepDidBegin(GameObject notificationTarget) {
-    notificationTarget.BroadcastMessage("inhaleStepDidBegin", this, SendMessageOptions.DontRequireReceiver);
-  }
-	override 
-  public void stepWillPause(GameObject notificationTarget) {}
-	override 
-  public void stepDidPause(GameObject notificationTarget) {}
-	override 
-  public void stepWillEnd(GameObject notificationTarget) {}
-	override 
-  public void stepDidEnd(GameObject notificationTarget) {
-    notificationTarget.BroadcastMessage("inhaleStepDidEnd", this, SendMessageOptions.DontRequireReceiver);
-  }
-	override 
-  public void stepDidProgress(GameObject notificationTarget, float inProcessTime, float inProcessPercentage, float inProcessExerciseTime, float inProcessExercisePercentage) {
-    progressNotificationData.elapsedTime = inProcessTime;
-    progressNotificationData.percentComplete = inProcessPercentage;
-    progressNotificationData.elapsedExerciseTime = inProcessExerciseTime;
-    progressNotificationData.percentExerciseComplete = inProcessExercisePercentage;
-    notificationTarget.BroadcastMessage("inhaleStepDidProgress", progressNotificationData, SendMessageOptions.DontRequireReceiver);
-  }
-  
+public class InhaleActivity : BreathActivity {
+  public InhaleActivity(string n, float d, int r) : base("inhale", n, d, r) {}
 }
