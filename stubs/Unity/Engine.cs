@@ -102,7 +102,7 @@ namespace UnityEngine
 			double end = time + seconds - 1e-6;
 			while (time < end && !quitRequested)
 			{
-				if (WWW.pending > 0) System.Threading.Thread.Sleep(1);
+				if (WWW.pending > 0) System.Threading.Thread.Sleep((int)(deltaTime * 1000)); // game time keeps pace with real time while a download is out
 				RunFrame(deltaTime);
 			}
 		}
@@ -113,7 +113,7 @@ namespace UnityEngine
 			double end = time + maxSeconds - 1e-6;
 			while (!condition() && time < end && !quitRequested)
 			{
-				if (WWW.pending > 0) System.Threading.Thread.Sleep(1);
+				if (WWW.pending > 0) System.Threading.Thread.Sleep((int)(deltaTime * 1000)); // game time keeps pace with real time while a download is out
 				RunFrame(deltaTime);
 			}
 			return condition();
