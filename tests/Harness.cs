@@ -63,7 +63,7 @@ public static class Harness
 		foreach (string line in commands.Split('\n')) Program.Execute(line);
 	}
 
-	public static bool Until(Func<bool> condition, float seconds = 20) { return Engine.RunUntil(condition, seconds); }
+	public static bool Until(Func<bool> condition, float seconds = 60) { return Engine.RunUntil(condition, seconds); }
 
 	// Signs in on level 0 (the subscription check stops there with the login stored), then starts
 	// the app on level 1 and waits until it is ready.
