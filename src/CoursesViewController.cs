@@ -662,7 +662,7 @@ public class CoursesViewController : MonoBehaviour
 		// The upper bound is inclusive on purpose, so the create entry at symptomSize + customSize
 		// remains a valid position.
 		levelIdx_ = (levelIdx_ < 0 || levelIdx_ > (symptomSize + customSize) ) ? 0 : levelIdx_;
-		sessionIdx_ = levelIdx_ - symptomSize;
+		sessionIdx_ = levelIdx_ >= symptomSize ? levelIdx_ - symptomSize : levelIdx_;
 		durationIdx_ = (durationIdx_ < 0 || durationIdx_ > (durations_.Count - 1) ) ? 0 : durationIdx_;
 		 
 		levelLabel.Text = levels_[levelIdx_];

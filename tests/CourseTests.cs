@@ -80,6 +80,9 @@ public class CourseTests
 		Assert.True(Harness.Find(C + "/createNewSessionViews").activeSelf);
 		Harness.Run("send " + C + " didSelectLevelRight\nwait 0.1");
 		Assert.Equal("Stress", Harness.Text(C + "/levelSelector/levelLabel"));
+		// On a course the pie arrows step between the courses and stop at the last one.
+		Harness.Run("send " + C + " didSelectPieRight\nwait 0.1\nsend " + C + " didSelectPieRight\nwait 0.1");
+		Assert.Equal(1, o.workoutPattern_course);
 		// Difficulty and duration wrap.
 		Harness.Run("send " + C + " didSelectLeftDifficulty\nwait 0.1");
 		Assert.Equal(2, o.workoutTiming_course);
