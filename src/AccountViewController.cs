@@ -15,6 +15,7 @@ public class AccountViewController : MonoBehaviour {
 	}
 	
 	void logoutWasPressed () {
+		GameObject.Find("Application").GetComponent<ApplicationController>().clientServerAPI.logout();
 		// Clearing the stored login before reloading the first scene keeps the app from treating
 		// the user as still logged in.
 		PlayerPrefs.SetString("login_info", string.Empty);

@@ -120,10 +120,13 @@ public class SettingsTests
 		Harness.Run("send Notifications/menu didSelectAccount");
 		Assert.Equal(Harness.Email, Harness.Text("Notifications/menu/accountPanel/accountLine"));
 		Assert.Equal("Log out", Harness.Text("Notifications/menu/accountPanel/logoutText"));
+		string login = PlayerPrefs.GetString("login_info");
 		Harness.Run("send Notifications/menu/accountPanel logoutWasPressed\nwait 1");
 		Assert.Null(Harness.Find("Application"));
 		Assert.True(Harness.Find("loginPanel").activeSelf);
 		Assert.NotNull(Harness.Find("loginPanel").GetComponent<LoginPanelController>());
 		Assert.Equal("", PlayerPrefs.GetString("login_info"));
+		PlayerPrefs.SetString("login_info", login); // the server ended that session
+		Assert.NotEqual("", Harness.Api("get_preferences")["error"]);
 	}
 }
