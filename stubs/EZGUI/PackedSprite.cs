@@ -3,7 +3,12 @@
 using UnityEngine;
 
 public class PackedSprite : MonoBehaviour {
-	public Color color = new Color(1f, 1f, 1f, 1f);
+	// The sprite's colour is the one it is drawn in: its renderer's material colour.
+	public Color color {
+		get { return renderer != null ? renderer.material.color : color_; }
+		set { if (renderer != null) renderer.material.color = value; else color_ = value; }
+	}
+	Color color_ = new Color(1f, 1f, 1f, 1f);
 
 	// host side: read by the player's show
 	public string animName = string.Empty;
