@@ -147,10 +147,10 @@ namespace UnityEngine
 		internal static void Report(Exception e)
 		{
 			if (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
-			string trace = e.StackTrace ?? "";
-			int nl = trace.IndexOf('\n');
 			Print("[exception] " + e.GetType().FullName + ": " + e.Message);
-			if (trace.Length > 0) Print((nl < 0 ? trace : trace.Substring(0, nl)).TrimEnd());
+			// the first frame outside the framework: the script's line that threw
+			foreach (string frame in (e.StackTrace ?? "").Split('\n'))
+				if (!frame.TrimStart().StartsWith("at System.")) { Print(frame.TrimEnd()); break; }
 		}
 
 		internal static bool GetKeyDown(KeyCode key) { return keysThisFrame.Contains(key); }
