@@ -46,7 +46,11 @@ public static class Harness
 		Engine.Reset();
 		try { WorkoutSessionLibrary.sharedManager.clearForLogout(); } catch (NullReferenceException) { }
 		if (!keepData)
-			Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Directory.CreateTempSubdirectory("player").FullName);
+		{
+			string old = Environment.GetEnvironmentVariable("UNITY_DATA_PATH");
+			if (old != null && old.Contains("player-test")) Directory.Delete(old, true);
+			Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Directory.CreateTempSubdirectory("player-test").FullName);
+		}
 		output = new StringWriter();
 		Engine.output = output;
 		Levels.Register();
