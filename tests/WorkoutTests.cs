@@ -217,8 +217,8 @@ public class WorkoutTests
 			At("dialIndicator", 6, 3);
 			Assert.Contains("\"opacity_focus\":\"anatomical\"", prefs());
 
-			string o = "\nsend Notifications/opacityControl didSelectOpacity";
-			Run("send Notifications/anatomicalIndicator OnMouseUp" + o + "Down" + o + "Down" + o + "Up\nwait 2.5");
+			string o = "\nwait 0.3\nsend Notifications/opacityControl didSelectOpacity"; // each press sends the prefs; spaced, they arrive in order
+			Run("send Notifications/anatomicalIndicator OnMouseUp" + o + "Down" + o + "Down" + o + "Up\nwait 2");
 			Assert.True(F("opacityControl").activeSelf);
 			Assert.Equal(0.9f, F("shadow").renderer.material.color.a, 3);
 			Assert.Equal(0.9f, F("anatomicalIndicator/exhale").renderer.material.color.a, 3);
