@@ -146,6 +146,7 @@ public class CourseTests
 		int i = (int)new DateTime(d.Year, d.Month, 1).DayOfWeek + d.Day - 1;
 		return L + "/" + grid + "/" + i / 7 + i % 7;
 	}
+	static void Loaded() { Assert.True(Harness.Until(() => !Harness.Find(L + "/loadingSprite").activeSelf)); }
 	static string Count() { string t = Harness.Text(Cell("pranayamaCounts", DateTime.Today)); return t == "" ? "0" : t; }
 
 	[Fact]
@@ -153,16 +154,20 @@ public class CourseTests
 	{
 		Harness.StartApp();
 		Harness.Run("send Notifications/menuBar didSelectMenuTitle\nwait 1\nsend Notifications/menu didSelectLog\nwait 1");
+		Loaded();
 		Assert.True(Harness.Find(L).activeSelf);
 		DateTime t = DateTime.Today;
 		Assert.Equal(t.ToString("MMMM yyyy", System.Globalization.CultureInfo.InvariantCulture), Harness.Text(L + "/monthLabel"));
 		Assert.Equal(t.Day.ToString(), Harness.Text(Cell("DayNumbers", t)));
 		int before = int.Parse(Count());
 		// A finished workout's survey sends workoutDidEnd; the log counts it for today.
-		Harness.Run("send Notifications/eventManager postWorkoutSurveyComplete 3\nwait 1");
+		Harness.Run("send Notifications/eventManager postWorkoutSurveyComplete 3");
+		Assert.True(Harness.Until(() => PlayerPrefs.GetString(Harness.Email + "_event_cache", "") == "")); // sent
 		Harness.Run("send " + L + " didSelectMonthRight\nwait 1");
+		Loaded();
 		Assert.Equal(t.AddMonths(1).ToString("MMMM yyyy", System.Globalization.CultureInfo.InvariantCulture), Harness.Text(L + "/monthLabel"));
 		Harness.Run("send " + L + " didSelectMonthLeft\nwait 1");
+		Loaded();
 		Assert.Equal((before + 1).ToString(), Count());
 		Assert.False(Harness.Find(L + "/loadingSprite").activeSelf);
 		// Server unreachable: the error text replaces the grid.
@@ -178,6 +183,9 @@ public class CourseTests
 		Assert.Equal("", PlayerPrefs.GetString("workout_log", "x"));
 	}
 
+	// The grid is blanked at a month change and filled when the server's log comes.
+	static void Filled() { Assert.True(Harness.Until(() => Harness.Text(L + "/DayNumbers/00") != "")); }
+
 	[Fact]
 	public void LogGridPadsWithNeighbourMonths()
 	{
@@ -187,6 +195,7 @@ public class CourseTests
 		DateTime t = DateTime.Today;
 		int months = (t.Year - 2026) * 12 + t.Month - 3;
 		for (int i = 0; i < months; i++) Harness.Run("send " + L + " didSelectMonthLeft\nwait 0.5");
+		Filled();
 		Assert.Equal("March 2026", Harness.Text(L + "/monthLabel"));
 		Assert.Equal("1", Harness.Text(L + "/DayNumbers/00"));
 		Assert.Equal("31", Harness.Text(L + "/DayNumbers/42"));
@@ -194,11 +203,13 @@ public class CourseTests
 		Assert.Equal("11", Harness.Text(L + "/DayNumbers/56"));
 		// February 2026: 28 days from a Sunday; the 14 trailing cells are March 1..14.
 		Harness.Run("send " + L + " didSelectMonthLeft\nwait 0.5");
+		Filled();
 		Assert.Equal("28", Harness.Text(L + "/DayNumbers/36"));
 		Assert.Equal("1", Harness.Text(L + "/DayNumbers/40"));
 		Assert.Equal("14", Harness.Text(L + "/DayNumbers/56"));
 		// May 2026 starts on a Friday: five leading cells from April 26..30.
 		Harness.Run("send " + L + " didSelectMonthRight\nwait 0.5\nsend " + L + " didSelectMonthRight\nwait 0.5\nsend " + L + " didSelectMonthRight\nwait 0.5");
+		Filled();
 		Assert.Equal("May 2026", Harness.Text(L + "/monthLabel"));
 		Assert.Equal("26", Harness.Text(L + "/DayNumbers/00"));
 		Assert.Equal("30", Harness.Text(L + "/DayNumbers/04"));
