@@ -70,12 +70,13 @@ public static class Harness
 	public static bool Until(Func<bool> condition, float seconds = 60) { return Engine.RunUntil(condition, seconds); }
 
 	// Signs in on level 0 (the subscription check stops there with the login stored), then starts
-	// the app on level 1 and waits until it is ready.
-	public static void StartApp()
+	// the app on level 1 (after signedIn, when given) and waits until it is ready.
+	public static void StartApp(Action signedIn = null)
 	{
 		Load(0);
 		Find("loginPanel").GetComponent<LoginPanelController>().login(Email, Password);
 		Assert.True(Until(() => PlayerPrefs.GetString("login_info", "") != ""));
+		if (signedIn != null) signedIn();
 		Load(1, true);
 		Assert.True(Until(() => Find("Notifications/warningPopup").activeSelf)); // the first-run warning ends the start
 	}

@@ -32,15 +32,7 @@ public class WorkoutTests
 	}
 
 	// Signs in, stores these prefs on the server, starts the app.
-	static void Start(string prefs = Prefs)
-	{
-		Load(0);
-		Find("loginPanel").GetComponent<LoginPanelController>().login(Email, Password);
-		Assert.True(Until(() => PlayerPrefs.GetString("login_info", "") != ""));
-		SetPrefs(prefs);
-		Load(1, true);
-		Assert.True(Until(() => F("warningPopup").activeSelf, 60));
-	}
+	static void Start(string prefs = Prefs) { StartApp(() => SetPrefs(prefs)); }
 
 	// events sent: the app empties its cache
 	static void Sent() { Assert.True(Until(() => PlayerPrefs.GetString(Email + "_event_cache", "") == "", 60)); }
