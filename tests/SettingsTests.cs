@@ -35,7 +35,7 @@ public class SettingsTests
 			// Left from the first language wraps to the last; the labels follow and the workout stops.
 			Tap("languageDidSelectLeftButton");
 			Assert.Equal("russian", Harness.Text(M + "/languageValue"));
-			Assert.Equal(app.activeLanguage.music, Harness.Text(M + "/musicText"));
+			Assert.Equal("Музыка", Harness.Text(M + "/musicText"));
 			Assert.Equal(WorkoutProcessingState.idle, workout.processingState);
 			Assert.Contains("workout-did-stop-manually", Harness.output.ToString());
 			Assert.Contains("\"language\":\"russian\"", Prefs());
