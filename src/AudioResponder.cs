@@ -70,8 +70,8 @@ public class AudioResponder : MonoBehaviour
     }
     
     /// <summary>
-    /// Pausing only blocks new samples and makes playClip stop sources still playing; nothing
-    /// resumes them.
+    /// Pausing only blocks new samples and makes playClip stop sources still playing; resuming
+    /// queues the background loop again.
     /// </summary>
     private void workoutDidPause(Workout workout)
     {
@@ -82,6 +82,9 @@ public class AudioResponder : MonoBehaviour
     {
         AudioListener.volume = 1.0f;
         audioEnabled_ = true;
+        
+        killAllBackgroundAudio();
+        queueBackgroundAudio();
     }
     
     private void workoutDidStop(Workout workout)
@@ -138,9 +141,9 @@ public class AudioResponder : MonoBehaviour
     // user can change background/foreground sample set whenever
     private void musicStyleDidChange(SoundPack style)
     {
-        soundPack = style;
-        
         killAllBackgroundAudio();
+        
+        soundPack = style;
         
         queueBackgroundAudio();
     }
@@ -173,7 +176,8 @@ public class AudioResponder : MonoBehaviour
         AudioSource[] generators = gameObject.GetComponents<AudioSource>();
         foreach (AudioSource src in generators)
         {
-            if (src.tag == "background-music")
+            // The tag is the object's, shared by every source, so the loop's clip tells them apart.
+            if (src.clip == soundPack.backgroundLoop)
             {
                 src.Stop();
             }

@@ -27,6 +27,10 @@ public class SettingsTests
 			ApplicationController app = Harness.Find("Application").GetComponent<ApplicationController>();
 			WorkoutProcessor workout = app.GetComponent<WorkoutProcessor>();
 			Assert.Equal(WorkoutProcessingState.inprocess, workout.processingState);
+			// Two quick taps swap the loop twice; the step's cue plays on.
+			Harness.Run("send " + M + " musicDidSelectLeftButton\nsend " + M + " musicDidSelectRightButton");
+			Assert.Contains(Harness.Find("Notifications/audio").GetComponents<AudioSource>(), s => s.isPlaying && s.clip.name.StartsWith("Classical/inhale"));
+			Harness.Run("wait 1");
 			// Left from the first pack wraps to the last; its loop replaces the playing one.
 			Tap("musicDidSelectLeftButton");
 			Assert.Equal("Serenity", Harness.Text(M + "/musicValue"));

@@ -126,12 +126,14 @@ public class WorkoutTests
 		Assert.True(On("pauseButton") && On("stopButton") && !On("resumeButton") && !On("beginButton"));
 		Run(A + "pauseButtonWasSelected");
 		string left = T("workoutDuration");
-		Run("wait 3");
+		Run("wait 30"); // past the background loop's end
 		Assert.True(!On("pauseButton") && On("resumeButton") && On("stopButton"));
 		Assert.Equal("Paused", T("phaseLabel"));
 		Assert.Equal(left, T("workoutDuration")); // time stands still
+		int resumed = Out().Length;
 		Run(A + "resumeButtonWasSelected\nwait 2");
 		Assert.True(On("pauseButton") && !On("resumeButton") && On("stopButton"));
+		Assert.Contains("[audio] play Classical/backgroundLoop", Out().Substring(resumed)); // the music comes back
 		Assert.NotEqual(left, T("workoutDuration"));
 		Run(A + "stopButtonWasSelected\nwait 2");
 		Assert.True(!On("pauseButton") && !On("resumeButton") && !On("stopButton") && On("beginButton"));
