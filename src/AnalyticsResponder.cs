@@ -32,10 +32,10 @@ public class AnalyticsResponder : MonoBehaviour {
     }
 
     public void workoutDidBegin(Workout workout) {
-        // The music style is reported only as its matching pack name; a style with no pack gives
-        // index -1 here.
+        // The music style is reported as its matching pack name; a style with no pack counts as
+        // the first pack, the one the app plays for it.
         int index = soundPackIndexFromName(UserOptionsManager.sharedManager.musicStyle);
-        string music = soundPacks_[index].packName;
+        string music = soundPacks_[System.Math.Max(0, index)].packName;
         string path = "/pranayama/" + controller_.guid + "/application/" + controller_.version + "/workout-did-begin/" + workout.session.scratchName + "/" + music;
         Debug.Log(path);
         Google.analytics.logPageView(path);

@@ -362,8 +362,9 @@ public class ApplicationController : MonoBehaviour
 	}
 	
 	public void initApplicationSettings(){
-		// An unknown musicStyle or language name gives an index of -1, which throws.
-		this.activeSoundPack_ = this.soundPacks[this.soundPackIndexFromName(UserOptionsManager.sharedManager.musicStyle)];
+		// An unknown musicStyle gives the first pack; an unknown language name gives an index of
+		// -1, which throws.
+		this.activeSoundPack_ = this.soundPacks[System.Math.Max(0, this.soundPackIndexFromName(UserOptionsManager.sharedManager.musicStyle))];
         this.activeLanguage_ = this.languages[this.languageIndexFromName(UserOptionsManager.sharedManager.language)];
         this.notifyTheFontManager();
         notificationTarget.BroadcastMessage("foregroundVolumeDidChange", UserOptionsManager.sharedManager.foregroundVolume, SendMessageOptions.DontRequireReceiver);
@@ -545,8 +546,8 @@ public class ApplicationController : MonoBehaviour
     {
         UserOptionsManager.sharedManager.musicStyle = style;
         Debug.Log(UserOptionsManager.sharedManager.musicStyle);
-        // An unknown style name gives an index of -1, which throws here.
-        this.activeSoundPack_ = this.soundPacks[this.soundPackIndexFromName(UserOptionsManager.sharedManager.musicStyle)];
+        // An unknown style name gives an index of -1, and the first pack is used for it.
+        this.activeSoundPack_ = this.soundPacks[System.Math.Max(0, this.soundPackIndexFromName(UserOptionsManager.sharedManager.musicStyle))];
         notificationTarget.BroadcastMessage("musicStyleDidChange", this.activeSoundPack_, SendMessageOptions.DontRequireReceiver);
     }
     

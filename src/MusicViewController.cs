@@ -25,7 +25,7 @@ public class MusicViewController : MonoBehaviour {
 	// when view appears, setup to playback the user's setting for music style
 	public void Start() {
 		soundPacks_ = ((ApplicationController)GameObject.Find("Application").GetComponent("ApplicationController")).soundPacks;
-		musicIdx_ = soundPackIndexFromName(UserOptionsManager.sharedManager.musicStyle);
+		musicIdx_ = System.Math.Max(0, soundPackIndexFromName(UserOptionsManager.sharedManager.musicStyle));
 		
 		musicValue.Text =  soundPacks_[musicIdx_].packName;
 		
@@ -77,7 +77,7 @@ public class MusicViewController : MonoBehaviour {
 		languageValue.Text = languageChoices_[langIdx_];
 		
 		musicText.Text = currentLanguage.music;
-		musicIdx_ = soundPackIndexFromName(UserOptionsManager.sharedManager.musicStyle);
+		musicIdx_ = System.Math.Max(0, soundPackIndexFromName(UserOptionsManager.sharedManager.musicStyle));
 		musicValue.Text =  soundPacks_[musicIdx_].packName;
 		if (soundPacks_[musicIdx_].packName == "Classical") {
 			musicValue.Text = currentLanguage.classical;

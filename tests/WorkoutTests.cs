@@ -152,16 +152,26 @@ public class WorkoutTests
 		Run(A + "beginButtonWasSelected"); // already asked: starts
 		Assert.Equal("inprocess", State());
 
-		Start();
-		int ended = Count("workoutDidEnd");
-		Run(A + "loadSurveyAnswers -1\nsend Application beginButtonWasSelected");
-		Assert.Equal("inprocess", State());
-		Assert.False(F("surveyPanel").activeSelf);
-		Run("wait 64");
-		Assert.Equal("idle", State());
-		Assert.False(F("surveyPanel").activeSelf); // no post survey; its result is reported at once
-		Sent();
-		Assert.Equal(ended + 1, Count("workoutDidEnd"));
+		// A saved music style that no pack has plays and reports the first pack.
+		try
+		{
+			Start(Prefs.Replace("Classical", "Jazz"));
+			int ended = Count("workoutDidEnd");
+			Run(A + "loadSurveyAnswers -1\nsend Application beginButtonWasSelected");
+			Assert.Equal("inprocess", State());
+			Assert.False(F("surveyPanel").activeSelf);
+			Assert.Contains("/workout-did-begin/Stress/Classical", Out());
+			Assert.Contains("[audio] play Classical/backgroundLoop", Out());
+			Run("send Notifications/menu didSelectMusic");
+			Assert.Equal("Classical", T("menu/musicPanel/musicValue"));
+			Assert.DoesNotContain("[exception]", Out());
+			Run("wait 64");
+			Assert.Equal("idle", State());
+			Assert.False(F("surveyPanel").activeSelf); // no post survey; its result is reported at once
+			Sent();
+			Assert.Equal(ended + 1, Count("workoutDidEnd"));
+		}
+		finally { SetPrefs(Prefs); }
 	}
 
 	[Fact]
