@@ -204,8 +204,9 @@ public class ApplicationController : MonoBehaviour
 			
             this.activeWorkout_ = value;
             
-            // A null value throws here. A session with no exercises is stored but not broadcast.
-            if(this.activeWorkout_.session.exercises.Count > 0)
+            // A null value throws here. A workout with no session, or a session with no exercises,
+            // is stored but not broadcast.
+            if(this.activeWorkout_.session != null && this.activeWorkout_.session.exercises.Count > 0)
             {            
                 notificationTarget.BroadcastMessage("workoutDidChange", this.activeWorkout_, SendMessageOptions.DontRequireReceiver);    
             }
@@ -220,12 +221,12 @@ public class ApplicationController : MonoBehaviour
         }
         set
         {
-            // A null workout keeps the session unset. Assigning through activeWorkout then stops
-            // any running workout and broadcasts the change again.
+            // A null workout keeps the session unset. Otherwise assigning through activeWorkout
+            // stops any running workout and broadcasts the change again.
             if (this.activeWorkout_ != null) {
                 this.activeWorkout_.session = value;
+                this.activeWorkout = this.activeWorkout_;
             }            
-            this.activeWorkout = this.activeWorkout_;
         }
     }
     
@@ -489,7 +490,8 @@ public class ApplicationController : MonoBehaviour
     {
 		//Saving workout Start Time:
 		PlayerPrefs.SetString("workoutStartTime", System.DateTime.Now.ToString());
-		if(this.activeWorkout != null)
+		// With no course and no custom session the workout has no session, and nothing begins.
+		if(this.activeWorkout != null && this.activeWorkout.session != null)
 		{
 			this.workoutProcessor_.begin (this.activeWorkout);
 		}

@@ -137,10 +137,13 @@ public class WorkoutSessionLibrary {
 			UserOptionsManager.sharedManager.workoutLevel = 0;
 			UserOptionsManager.sharedManager.workoutPattern_course = 0;
 			returnSession		= this.courseSessionFromUserOptions();
-			returnSession.scratchName = returnSession.name;
-			for ( int i=0; i < returnSession.exercises.Count; i++ ) {
-				for ( int j=0; j < returnSession.exercises[i].steps.Count; j++ ) {
-					returnSession.exercises[i].steps[j].duration = returnSession.exercises[i].steps[j].ratio * 1.25f;
+			// With no courses either, there is no session to begin with, and null is returned.
+			if ( returnSession != null ) {
+				returnSession.scratchName = returnSession.name;
+				for ( int i=0; i < returnSession.exercises.Count; i++ ) {
+					for ( int j=0; j < returnSession.exercises[i].steps.Count; j++ ) {
+						returnSession.exercises[i].steps[j].duration = returnSession.exercises[i].steps[j].ratio * 1.25f;
+					}
 				}
 			}
 		} else {
@@ -191,10 +194,10 @@ public class WorkoutSessionLibrary {
 	private WorkoutSession courseSessionFromUserOptions () {
 		
 		WorkoutSession returnSession = null;
-		// Only the level is range-checked; the pattern is used as the index. Callers dereference
-		// the result, so a null return fails there.
+		// The level is range-checked; a pattern past the courses falls back to the first one. With
+		// no courses the result is null.
 		if (UserOptionsManager.sharedManager.workoutLevel < this.symptomSessions_.Count) {
-			returnSession = this.symptomSessions_[UserOptionsManager.sharedManager.workoutPattern_course];
+			returnSession = this.symptomSessions_[UserOptionsManager.sharedManager.workoutPattern_course > (this.symptomSessions_.Count-1) ? 0 : UserOptionsManager.sharedManager.workoutPattern_course];
 		}
 		
 		return returnSession;
@@ -215,10 +218,9 @@ public class WorkoutSessionLibrary {
 			returnSession.description = info["description"].ToString();
 		}
 		
-		// Only the presence of "stock" counts. createNewSession passes "stock" = false and still
-		// gets isStock set to true.
+		// "stock" gives isStock its value; createNewSession passes "stock" = false.
 		if ( info.ContainsKey ( "stock" )) {
-			returnSession.isStock = true;
+			returnSession.isStock = (bool) info["stock"];
 			if ( info.ContainsKey( "stock-id" )) {
 				// The values are unboxed with an int cast, so hashtable values must be boxed ints,
 				// not longs or floats.

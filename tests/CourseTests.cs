@@ -35,12 +35,26 @@ public class CourseTests
 		Assert.Equal("Stress", s.name);
 		Assert.Equal("4/5,6/7.5", Steps(s.exercises.Single()));
 		Assert.Equal(5, s.exercises[0].repetitions);
+		// A course level whose pattern is past the courses takes the first course too.
+		UserOptionsManager.sharedManager.workoutLevel = 0;
+		UserOptionsManager.sharedManager.workoutPattern_course = 5;
+		Assert.Equal("Stress", lib.getLastPerformedSession().name);
 		// A custom level whose pattern is past every session falls back to the first course.
 		UserOptionsManager.sharedManager.workoutLevel = 2;
 		UserOptionsManager.sharedManager.workoutPattern_course = 99;
 		Assert.Equal("Stress", lib.getLastPerformedSession().name);
 		Assert.Equal(0, UserOptionsManager.sharedManager.workoutLevel);
 		Assert.Equal(0, UserOptionsManager.sharedManager.workoutPattern_course);
+		// Features with no courses and no custom session: the app starts with no session, and Begin does nothing.
+		Harness.StartApp(() =>
+		{
+			Harness.Api("set_preferences", ", \"prefs\":\"{ \\\"custom_courses\\\":\\\"\\\"}\"");
+			PlayerPrefs.SetString("login_info", PlayerPrefs.GetString("login_info").Replace("symptom_details", "none"));
+		});
+		Assert.Empty(lib.symptomSessions());
+		Assert.Null(lib.getLastPerformedSession());
+		Harness.Run("send Application loadSurveyAnswers -1\nsend Application beginButtonWasSelected\nwait 1");
+		Assert.Equal(WorkoutProcessingState.idle, Harness.Find("Application").GetComponent<WorkoutProcessor>().processingState);
 	}
 
 	[Fact]

@@ -192,8 +192,12 @@ public class WorkoutTests
 			Assert.Contains("[analytics] page view /pranayama/" + app.guid + "/application/1.9/application-start", Out());
 			Sent();
 			int started = Count("appDidStart");
+			PlayerPrefs.SetString("pref_last_modified", ""); // no local date: the start waits for the server's prefs
 			Load(1, true); // a second start: no warning
+			app = Find("Application").GetComponent<ApplicationController>();
+			app.activeSession = new WorkoutSession(); // before the start has made a workout: kept unset
 			Assert.True(Until(() => Out().Contains("application-start")));
+			Assert.Equal("Stress", app.activeWorkout.session.name);
 			Sent();
 			Assert.False(F("warningPopup").activeSelf);
 			Assert.Equal(started + 1, Count("appDidStart"));
