@@ -268,15 +268,14 @@ public static class Levels
 		menuBar.menuCamera = Add<Camera>("menuCamera", menuBar.gameObject);
 		GameObject menuPanel = Obj("menuPanel", menuBar.gameObject, typeof(Renderer), typeof(UIPanel));
 		Inactive(Obj("deflector", menuBar.gameObject, typeof(Renderer)));
-		UIButton MenuButton(string name, bool indicator = true)
+		UIButton MenuButton(string name)
 		{
 			UIButton b = Add<UIButton>(name, menuPanel);
-			if (indicator) Obj("selIndicator", b.gameObject, typeof(Renderer));
+			Obj("selIndicator", b.gameObject, typeof(Renderer));
 			return b;
 		}
-		// The community button has no selIndicator: MenuSelectorController never sets one for it.
 		UIButton coursesButton = MenuButton("coursesButton"), logButton = MenuButton("logButton"),
-			musicButton = MenuButton("musicButton"), communityButton = MenuButton("communityButton", false),
+			musicButton = MenuButton("musicButton"), communityButton = MenuButton("communityButton"),
 			infoButton = MenuButton("infoButton"), accountButton = MenuButton("accountButton");
 		menuPanel.SetActive(false);
 

@@ -88,8 +88,8 @@ public class InfoViewController : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Returns null for any name not listed, e.g. "custom", and activatePage then fails on that
-	/// null.
+	/// Returns null for any name not listed, e.g. "custom", and activatePage then leaves the
+	/// current page as it is.
 	/// </summary>
 	UIPanel panelForPage(string page) {
 		UIPanel panel = null;
@@ -140,6 +140,9 @@ public class InfoViewController : MonoBehaviour {
 	/// </summary>
 	void activatePage(string page) {
 		UIPanel panel = panelForPage(page);
+		if (panel == null) {
+			return;
+		}
 		if (activePanel_ != panel) {
 			if (activePanel_ != null) {
 				activePanel_.gameObject.SetActiveRecursively(false);
@@ -200,7 +203,7 @@ public class InfoViewController : MonoBehaviour {
 	
 	/// <summary>
 	/// The feed is fetched only while blogPosts is empty; an error also adds an entry, so after one
-	/// failure it is not fetched again.
+	/// failure it is not fetched again until a language change rebuilds the pages.
 	/// </summary>
 	public void didSelectBlog() {
 		if (blogPosts.Count == 0) {
@@ -383,6 +386,7 @@ public class InfoViewController : MonoBehaviour {
 	void initBlogPage() {
 		UIScrollList list = blogPanel.transform.FindChild("TextScroller").GetComponent<UIScrollList>();
 		list.ClearList(true);
+		blogPosts.Clear();
 	}
 	
 	void initExercisesPage() {

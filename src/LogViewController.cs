@@ -87,6 +87,11 @@ public class LogViewController : MonoBehaviour {
 		int endDelta = 42 - startDelta - lastDay;
 		startDelta = -startDelta;
 		
+		// A failed load hid the grids and showed the error; each new load brings the grids back.
+		errorText.SetActiveRecursively(false);
+		transform.FindChild("DayNumbers").gameObject.SetActiveRecursively(true);
+		transform.FindChild("pranayamaCounts").gameObject.SetActiveRecursively(true);
+		
 		SpriteText[] daySprites = transform.Find("DayNumbers").GetComponentsInChildren<SpriteText>();
 		SpriteText[] dayLogSprites = transform.Find("pranayamaCounts").GetComponentsInChildren<SpriteText>();
 		

@@ -83,7 +83,8 @@ public class MenuSelectorController : MonoBehaviour {
 	private void activatePage(string page)
 	{
 		UIPanel panelWithPage = panelForPage(page);
-		if(activePanel_ != panelWithPage)
+		// A page with no panel, such as "sessions", leaves the current page shown.
+		if(activePanel_ != panelWithPage && panelWithPage != null)
 		{
 			if(activePanel_ != null)
 			{	
@@ -106,6 +107,7 @@ public class MenuSelectorController : MonoBehaviour {
 			musicButton.transform.FindChild("selIndicator").gameObject.SetActiveRecursively(page == "music" ? true : false);
 			
 			communityButton.renderer.material.color = page == "community" ? activeColor_ : inactiveColor_; 
+			communityButton.transform.FindChild("selIndicator").gameObject.SetActiveRecursively(page == "community" ? true : false);
 			
 			infoButton.renderer.material.color = page == "info" ? activeColor_ : inactiveColor_; 
 			infoButton.transform.FindChild("selIndicator").gameObject.SetActiveRecursively(page == "info" ? true : false);

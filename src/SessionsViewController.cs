@@ -17,17 +17,23 @@ public class SessionsViewController : MonoBehaviour {
         workoutIdx_ = 0;
         workouts_ = new List<Workout>();
 
-        // The label is set directly and workouts_ starts out empty, so the arrows index an empty
-        // list until workouts are added.
+        // The label is set directly and workouts_ starts out empty, so the arrows do nothing
+        // until workouts are added.
         workoutLabel.Text = "My Daily Workout";
     }
 
     public void workoutDidSelectLeftButton() {
+        if (workouts_.Count == 0) {
+            return;
+        }
         workoutIdx_ = workoutIdx_ - 1 < 0 ? 0 : workoutIdx_ - 1;
         workoutLabel.Text = workouts_[workoutIdx_].session.name;
     }
 
     public void workoutDidSelectRightButton() {
+        if (workouts_.Count == 0) {
+            return;
+        }
         workoutIdx_ = workoutIdx_ + 1 > workouts_.Count - 1 ? workouts_.Count - 1 : workoutIdx_ + 1;
         workoutLabel.Text = workouts_[workoutIdx_].session.name;
     }

@@ -64,6 +64,11 @@ public class CourseTests
 		Harness.Run("send Notifications/menuBar didSelectMenuTitle\nwait 1");
 		Assert.True(Harness.Find("Notifications/menuBar/menuPanel").activeSelf);
 		Assert.True(Harness.Find(C).activeSelf);
+		// No sessions page, and no workouts in the sessions list: the taps change nothing.
+		Harness.Run("send Notifications/menu didSelectSessions\nsend Notifications/sessionsPanel workoutDidSelectLeftButton\nsend Notifications/sessionsPanel workoutDidSelectRightButton");
+		Assert.True(Harness.Find(C).activeSelf);
+		Assert.Equal("My Daily Workout", Harness.Text("Notifications/sessionsPanel/workoutLabel"));
+		Assert.DoesNotContain("[exception]", Harness.output.ToString());
 		Assert.Equal("Stress", Harness.Text(C + "/levelSelector/levelLabel"));
 		Harness.Run("send " + C + " didSelectLevelRight\nwait 0.1");
 		Assert.Equal("Sleep", Harness.Text(C + "/levelSelector/levelLabel"));
@@ -191,6 +196,12 @@ public class CourseTests
 		finally { Environment.SetEnvironmentVariable("UNITY_WWW_BASE", server); }
 		Assert.True(Harness.Find(L + "/errorText").activeSelf);
 		Assert.False(Harness.Find(L + "/DayNumbers").activeSelf);
+		// With the server back, the next load shows the grid again.
+		Harness.Run("send " + L + " didSelectMonthRight\nwait 1");
+		Loaded();
+		Assert.True(Harness.Find(L + "/DayNumbers").activeSelf && Harness.Find(L + "/pranayamaCounts").activeSelf);
+		Assert.False(Harness.Find(L + "/errorText").activeSelf);
+		Assert.Equal(t.Day.ToString(), Harness.Text(Cell("DayNumbers", t)));
 		// Reset clears the local workout log.
 		PlayerPrefs.SetString("workout_log", "[]");
 		Harness.Run("send " + L + " didSelectReset");

@@ -102,6 +102,8 @@ public class SettingsTests
 		Assert.Equal(0.6f, up.color.a, 3);
 		Harness.Run("send " + I + " didSelectScrollUp");
 		Assert.Equal(0f, text.ScrollPosition, 3);
+		Harness.Run("send " + I + " didSelectCustom"); // no such page: the shown one stays
+		Assert.True(Harness.Find(I + "/pranayamaPanel").activeSelf);
 		// The blog list comes from the feed; an entry opens its link.
 		Harness.Run("send " + I + " didSelectBlog");
 		UIScrollList blog = Harness.Find(I + "/blogPanel/TextScroller").GetComponent<UIScrollList>();
@@ -115,6 +117,14 @@ public class SettingsTests
 		Assert.Contains("[open-url] http://Ez.com/qf53", output);
 		Assert.Equal("v: 1.9", Harness.Text(I + "/versionInfo"));
 		Assert.Equal(english.demo, Harness.Text(I + "/demoText"));
+		// A language change rebuilds the pages on the next visit, and the blog is fetched again.
+		string before = Prefs();
+		try
+		{
+			Harness.Run("send Application languageDidChange deutsch\nsend Notifications/menu didSelectMusic\nsend Notifications/menu didSelectInfo\nwait 0.5\nsend " + I + " didSelectBlog");
+			Assert.True(Harness.Until(() => blog.items.Count == 3, 10));
+		}
+		finally { Put(before); }
 	}
 
 	[Fact]
