@@ -52,9 +52,9 @@ public class Bootstrap : MonoBehaviour
 	System.Collections.IEnumerator startApp(bool forceAd)
 	{
 		System.DateTime now = System.DateTime.UtcNow;
-		// The default date lies far in the past, so a first run always counts as due. Parse uses
-		// the current culture, which must match the culture that wrote the value.
-		System.DateTime last = System.DateTime.Parse(PlayerPrefs.GetString("last_ad_date_" + appName,"1/1/2011"));
+		// The default date lies far in the past, so a first run always counts as due. The date is
+		// written and read in the invariant culture, so a change of locale between runs reads it.
+		System.DateTime last = System.DateTime.Parse(PlayerPrefs.GetString("last_ad_date_" + appName,"1/1/2011"), System.Globalization.CultureInfo.InvariantCulture);
 		
 		System.TimeSpan span = now - last;
 		
@@ -72,11 +72,9 @@ public class Bootstrap : MonoBehaviour
 				if(loginInfo.ContainsKey("organization"))
 				{
 					System.Collections.Generic.Dictionary<string,object> organizationDict = (System.Collections.Generic.Dictionary<string,object>)loginInfo["organization"];
-					// Comparing as object tests reference identity, not string content, so an
-					// empty name read from JSON may not match here.
-					if((organizationDict.ContainsKey("name")) && (organizationDict["name"] != (object)string.Empty))
+					if((organizationDict.ContainsKey("name")) && ((organizationDict["name"] as string) != string.Empty))
 					{
-						typeAndOrg = "org&org=" + organizationDict["name"];
+						typeAndOrg = "org&org=" + System.Uri.EscapeDataString(System.Convert.ToString(organizationDict["name"]));
 					}
 				}
 				
@@ -103,7 +101,7 @@ public class Bootstrap : MonoBehaviour
 						remoteMessaging.SetActive(true);
 						remoteMessaging.renderer.material.mainTexture = (Texture)www.texture;
 						
-						PlayerPrefs.SetString("last_ad_date_" + appName,System.DateTime.UtcNow.ToString());
+						PlayerPrefs.SetString("last_ad_date_" + appName,System.DateTime.UtcNow.ToString(System.Globalization.CultureInfo.InvariantCulture));
 					}
 					else
 					{

@@ -332,7 +332,8 @@ public class ClientServerAPI : MonoBehaviour
 	{	
 		string postedJson = "{ \"session_id\":\"" + session_id_ + "\"}";
 
-		WWW interwebs = new WWW(logoutURL, Encoding.Unicode.GetBytes(postedJson));
+		ASCIIEncoding encoding = new ASCIIEncoding();
+		WWW interwebs = new WWW(logoutURL, encoding.GetBytes(postedJson));
 		
 		yield return interwebs;		
 		
@@ -343,6 +344,7 @@ public class ClientServerAPI : MonoBehaviour
 		{
 			lastRequestSuccess_ = 0;
 			error_ = "Could not connect to the server.";
+			yield break;
 		}
 			
 		JsonReader data = new JsonReader(interwebs.text);		

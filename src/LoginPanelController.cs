@@ -158,14 +158,14 @@ public class LoginPanelController : MonoBehaviour {
 			Dictionary<string, object> dict = JsonReader.Deserialize<Dictionary<string,object>>(PlayerPrefs.GetString("login_info"));
 			string first = dict["first_name"].ToString();
 			string last = dict["last_name"].ToString();
-			if (first != oldFirstName || last != oldLastName || prev_modified == String.Empty || last_modified == String.Empty || (DateTime.Parse(last_modified).ToUniversalTime() > (DateTime.Parse(prev_modified)).ToUniversalTime())) {
+			if (first != oldFirstName || last != oldLastName || prev_modified == String.Empty || last_modified == String.Empty || (DateTime.Parse(last_modified).ToUniversalTime() > (DateTime.Parse(prev_modified, System.Globalization.CultureInfo.InvariantCulture)).ToUniversalTime())) {
 				// Remove the lastUpdated if the organization had changed
 				if (first != oldFirstName || last != oldLastName) {
 					PlayerPrefs.SetString("pref_last_modified", String.Empty);
 				}
 				string username = clientScript.getUsername();
 				PlayerPrefs.SetString(username+"last_updated_splashpranayama", last_modified);
-				PlayerPrefs.SetString("date_time", DateTime.Now.ToString());
+				PlayerPrefs.SetString("date_time", DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture));
 				string currOrganization = clientScript.getInformationFromOrganization("customizations", "splash", false);
 				StartCoroutine(getAndApplyTextureFromServer(currOrganization));
 			} else {

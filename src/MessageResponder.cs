@@ -17,7 +17,7 @@ public class MessageResponder : MonoBehaviour {
                 // When the login has an organization with a non-empty name, the type becomes the
                 // organization one and the name is appended as the org parameter.
                 if (orgObj.ContainsKey("name") && (orgObj["name"] as string) != string.Empty) {
-                    type = "org&org=" + orgObj["name"];
+                    type = "org&org=" + System.Uri.EscapeDataString(System.Convert.ToString(orgObj["name"]));
                 }
             }
 

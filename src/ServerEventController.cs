@@ -47,7 +47,7 @@ public class ServerEventController : MonoBehaviour
 			// Fetches from the server when there is no local timestamp, no server timestamp, the
 			// local copy is no newer than the server's, or no saved login; otherwise the cached
 			// features are applied.
-			if(preferenceDate == string.Empty || serverPreferenceDate == string.Empty || (System.DateTime.Parse(preferenceDate) <= System.DateTime.Parse(serverPreferenceDate)) || PlayerPrefs.GetString("login_info", string.Empty) == string.Empty)
+			if(preferenceDate == string.Empty || serverPreferenceDate == string.Empty || (System.DateTime.Parse(preferenceDate, System.Globalization.CultureInfo.InvariantCulture) <= System.DateTime.Parse(serverPreferenceDate)) || PlayerPrefs.GetString("login_info", string.Empty) == string.Empty)
 			{
 				clientScript.pranayamaGetPreferences(finishedGettingPreferences, errorGettingPreferences);
 				Debug.Log("updating prefs");
@@ -66,7 +66,7 @@ public class ServerEventController : MonoBehaviour
 
 			// Stamped only after a successful fetch, so a failed fetch leaves the old date and the
 			// next start tries again.
-			PlayerPrefs.SetString("pref_last_modified", System.DateTime.Now.ToString());
+			PlayerPrefs.SetString("pref_last_modified", System.DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		}
 
 		private void errorGettingPreferences()
@@ -132,7 +132,7 @@ public class ServerEventController : MonoBehaviour
 		/// </summary>
 		private void applyThisFeatureFromCache(string key, string data)
 		{
-			Dictionary<string, object> collectOfData = JsonFx.Json.JsonReader.Deserialize<Dictionary<string, object>>(data);
+			Dictionary<string, object> collectOfData = data != null ? JsonFx.Json.JsonReader.Deserialize<Dictionary<string, object>>(data) : null;
 
 			if(key == "symptom_details" && data != null)
 			{
@@ -144,8 +144,8 @@ public class ServerEventController : MonoBehaviour
 				}
 			}
 
-			// collectOfData is parsed before the null check on data.
-			if(key == "survey_question" && data != null && collectOfData.ContainsKey(key))
+			// The cached section holds the question's own keys, as the server's survey_question does.
+			if(key == "survey_question" && data != null && collectOfData.ContainsKey("question") && collectOfData.ContainsKey("number_of_buttons"))
 			{
 				string question = (string)collectOfData["question"];
 				int numButtons = (int)collectOfData["number_of_buttons"];
@@ -226,7 +226,7 @@ public class ServerEventController : MonoBehaviour
 		private void finishedSettingPrefs()
 		{
 			string username = clientScript.getUsername();
-			PlayerPrefs.SetString(username + "_pref_cache", string.Empty);
+			PlayerPrefs.SetString(username + "_pref_cachepranayama", string.Empty);
 		}
 
 		private void errorSettingPrefs()
@@ -345,8 +345,7 @@ public class ServerEventController : MonoBehaviour
 				+ "\"fg_vol\":" + UserOptionsManager.sharedManager.foregroundVolume + ", "
 				+ "\"language\":\"" + UserOptionsManager.sharedManager.language + "\"}";
 
-			// Cached under username + "_pref_cachepranayama", but finishedSettingPrefs clears
-			// username + "_pref_cache".
+			// Cached under username + "_pref_cachepranayama", which finishedSettingPrefs clears.
 			PlayerPrefs.SetString(username + "_pref_cachepranayama", serializedData);
 			clientScript.pranayamaSetPreferences(PlayerPrefs.GetString(username + "_pref_cachepranayama"), finishedSettingPrefs, errorSettingPrefs);
 		}
@@ -437,7 +436,7 @@ public class ServerEventController : MonoBehaviour
 
 				newEvent["timestamp"] = timePoint;
 				newEvent["name"] = "workoutDidEnd";
-				newEvent["data"] = stringWithinAString(eventData);
+				newEvent["data"] = eventData;
 
 				Dictionary<string, object> newEventArray = new Dictionary<string, object>();
 

@@ -59,24 +59,31 @@ public class SignInTests
 		Harness.Find("loginPanel").GetComponent<LoginPanelController>().login(Harness.Email, Harness.Password);
 		Assert.True(Harness.Until(() => PlayerPrefs.GetString("login_info") != ""));
 		string first = Session();
-		Harness.Load(0, true);
-		Assert.True(Harness.Until(() => Active("remoteMessaging"), 3));
-		Texture ad = Shown("remoteMessaging");
-		Assert.Equal(64, ad.width);
-		Assert.Equal(32, ad.height);
-		Harness.Run("send remoteMessaging OnMouseDown");
-		Assert.Contains("[open-url] http://ads.example/mobile/ads/target.php?app=universal-breathing&device=pc&type=org&org=Lakeside Clinic", Harness.output.ToString());
-		Harness.Run("send splash closeAddTapped");
-		Assert.False(Active("remoteMessaging"));
-		Assert.True(Harness.Until(() => Active("loginPanel/errorText")));
-		Assert.Equal("Your subscription time has run out.", Harness.Text("loginPanel/errorText"));
-		Assert.NotEqual(first, Session()); // a new sign-in with the stored email and password
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		try
+		{
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("ko-KR"); // the image's date is stored under one locale
+			Harness.Load(0, true);
+			Assert.True(Harness.Until(() => Active("remoteMessaging"), 3));
+			Texture ad = Shown("remoteMessaging");
+			Assert.Equal(64, ad.width);
+			Assert.Equal(32, ad.height);
+			Harness.Run("send remoteMessaging OnMouseDown");
+			Assert.Contains("[open-url] http://ads.example/mobile/ads/target.php?app=universal-breathing&device=pc&type=org&org=Lakeside%20Clinic", Harness.output.ToString());
+			Harness.Run("send splash closeAddTapped");
+			Assert.False(Active("remoteMessaging"));
+			Assert.True(Harness.Until(() => Active("loginPanel/errorText")));
+			Assert.Equal("Your subscription time has run out.", Harness.Text("loginPanel/errorText"));
+			Assert.NotEqual(first, Session()); // a new sign-in with the stored email and password
 
-		// Within a day no image: the stored login signs in at once.
-		string second = Session();
-		Harness.Load(0, true);
-		Assert.True(Harness.Until(() => Session() != second));
-		Assert.False(Active("remoteMessaging"));
+			// Within a day no image, under another locale too: the stored login signs in at once.
+			string second = Session();
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+			Harness.Load(0, true);
+			Assert.True(Harness.Until(() => Session() != second));
+			Assert.False(Active("remoteMessaging"));
+		}
+		finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
 	}
 
 	[Fact]

@@ -39,12 +39,14 @@ public class WorkoutTests
 
 	static void SetPrefs(string prefs) { Api("set_preferences", ", \"prefs\":\"" + prefs.Replace("\"", "\\\"") + "\""); }
 
-	static int Count(string name)
+	// today's events of that name, as the server logged them
+	static List<Dictionary<string, object>> Events(string name)
 	{
 		string d = DateTime.Now.ToString("yyyy-M-d");
 		object[] events = (object[])Api("get_log", ", \"start\":\"" + d + " 00:00\", \"end\":\"" + d + " 23:59\"")["events"];
-		return events.Count(e => ((Dictionary<string, object>)e)["name"].ToString() == name);
+		return events.Cast<Dictionary<string, object>>().Where(e => e["name"].ToString() == name).ToList();
 	}
+	static int Count(string name) { return Events(name).Count; }
 
 	static bool On(string button) { return F(button).GetComponent<UIButton>().controlIsEnabled; }
 	static GameObject F(string p) { return Find("Notifications/" + p); }
@@ -115,6 +117,7 @@ public class WorkoutTests
 		Assert.False(F("surveyPanel").activeSelf);
 		Sent();
 		Assert.Equal(ended + 1, Count("workoutDidEnd"));
+		Assert.StartsWith("{ \"prefs\":{ \"opacity_focus\"", Events("workoutDidEnd").Last()["data"].ToString()); // escaped once, as JSON
 	}
 
 	[Fact]
