@@ -111,7 +111,7 @@ public class AnatomicalIndicatorResponder : MonoBehaviour {
 
     public void setOpacity(float v) {
         // One alpha is applied to all four phase sprites, so they always share an opacity; the
-        // slider then goes back to the stored setting, not to v.
+        // slider then shows v, which the controller stores after this.
         Color c = inhaleSprite_.renderer.material.color;
         c.a = v;
 
@@ -120,7 +120,7 @@ public class AnatomicalIndicatorResponder : MonoBehaviour {
         exhaleSprite_.renderer.material.color = c;
         retainSprite_.renderer.material.color = c;
         
-        opacitySlider.Value = UserOptionsManager.sharedManager.anatomicalOpacity;
+        opacitySlider.Value = v;
     }
 
 	void visualCueIsPrimary() {

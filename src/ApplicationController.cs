@@ -77,7 +77,7 @@ public class ApplicationController : MonoBehaviour
     
     System.Collections.IEnumerator initWebUser()
     {
-        startApplication ();
+        StartCoroutine(startApplication ());
         yield return  0;
     }
     

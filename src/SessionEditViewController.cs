@@ -151,18 +151,17 @@ public class SessionEditViewController : MonoBehaviour {
         exhaleRetainIdx_ = inhaleIdx_ = inhaleRetainIdx_ = exhaleIdx_ = 0;
         for (int i=0; i<ex.steps.Count; i++) {
             if (ex.steps[i] is InhaleActivity) {
-                // A ratio absent from the list gives -1, and updateUI would then index the list
-                // with -1.
-                inhaleIdx_ = indexForStringInList(ex.steps[i].ratio.ToString(), inhaleCounts_);
+                // A ratio absent from the list gives -1, which keeps the first entry.
+                inhaleIdx_ = System.Math.Max(0, indexForStringInList(ex.steps[i].ratio.ToString(), inhaleCounts_));
             }
             if (ex.steps[i] is InhaleRetainActivity) {
-                inhaleRetainIdx_ = indexForStringInList(ex.steps[i].ratio.ToString(), inhaleRetainCounts_);
+                inhaleRetainIdx_ = System.Math.Max(0, indexForStringInList(ex.steps[i].ratio.ToString(), inhaleRetainCounts_));
             }
             if (ex.steps[i] is ExhaleActivity) {
-                exhaleIdx_ = indexForStringInList(ex.steps[i].ratio.ToString(), exhaleCounts_);
+                exhaleIdx_ = System.Math.Max(0, indexForStringInList(ex.steps[i].ratio.ToString(), exhaleCounts_));
             }
             if (ex.steps[i] is ExhaleRetainActivity) {
-                exhaleRetainIdx_ = indexForStringInList(ex.steps[i].ratio.ToString(), exhaleRetainCounts_);
+                exhaleRetainIdx_ = System.Math.Max(0, indexForStringInList(ex.steps[i].ratio.ToString(), exhaleRetainCounts_));
             }
 
             // Assume there's no pause duration at this point

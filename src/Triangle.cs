@@ -34,7 +34,7 @@ public static class Barycentric {
 
 	/// <summary>
 	/// Weights come from unsigned sub-areas, so they are never negative. A point outside the
-	/// triangle shows up as weights that sum above 1.
+	/// triangle shows up as weights that sum above 1, which isPointInTriangle checks.
 	/// </summary>
 	public static void uvwFromPoint(float x0, float y0, float x1, float y1, float x2, float y2, float vx, float vy, BarycentricUVW uvw) {
 		float a = dist(x0, y0, x1, y1);
@@ -56,8 +56,9 @@ public static class Barycentric {
 
 		uvwFromPoint(x0, y0, x1, y1, x2, y2, vx, vy, uvw);
 
-		// Any weight equal to 1 counts as outside, so exact vertices are rejected.
-		if (uvw.u < 0.0f || uvw.u >= 1.0f || uvw.v < 0.0f || uvw.v >= 1.0f || uvw.w < 0.0f || uvw.w >= 1.0f) {
+		// Any weight equal to 1 counts as outside, so exact vertices are rejected, and so do weights
+		// whose sum passes 1 by more than rounding.
+		if (uvw.u < 0.0f || uvw.u >= 1.0f || uvw.v < 0.0f || uvw.v >= 1.0f || uvw.w < 0.0f || uvw.w >= 1.0f || uvw.u + uvw.v + uvw.w > 1.0001f) {
 			return false;
 		}
 		else {

@@ -59,9 +59,8 @@ public class surveyPanelResponder : MonoBehaviour {
 				resetValues();
 				gameObject.SetActiveRecursively(false);
 			}
-			// Flips to the after-session survey; after that second submit it stays false, so later
-			// sessions go to the else branch.
-			startWorkout = false;
+			// Flips between the survey before a session and the one after it.
+			startWorkout = !startWorkout;
 		}
 	}
 
