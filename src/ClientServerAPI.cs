@@ -120,8 +120,11 @@ public class ClientServerAPI : MonoBehaviour
 				break;}
 		}
 		
-		Dictionary<string, object> dict = (Dictionary<string, object>) appsArray.GetValue(pranayama);
-		appsInfo_Features_Pranayama = JsonWriter.Serialize(dict["features"]);
+		// A cached login with no pranayama app leaves the features unset.
+		if (pranayama >= 0) {
+			Dictionary<string, object> dict = (Dictionary<string, object>) appsArray.GetValue(pranayama);
+			appsInfo_Features_Pranayama = JsonWriter.Serialize(dict["features"]);
+		}
 	}
 
 	//SESSION INFORMATION//
@@ -740,8 +743,11 @@ public class ClientServerAPI : MonoBehaviour
 				}
 			}
 			
-			Dictionary<string , object> dict = (Dictionary<string, object>) appsArray.GetValue(pranayama);
-			features = JsonWriter.Serialize(dict["features"]);
+			// No pranayama app in the cached login: no features, and null is returned.
+			if (pranayama >= 0) {
+				Dictionary<string , object> dict = (Dictionary<string, object>) appsArray.GetValue(pranayama);
+				features = JsonWriter.Serialize(dict["features"]);
+			}
 		}
 		else if(PlayerPrefs.GetString("login_info", string.Empty) != string.Empty && key != string.Empty)
 		{
@@ -764,13 +770,15 @@ public class ClientServerAPI : MonoBehaviour
 
 			}
 			
-			Dictionary<string , object> dict = (Dictionary<string, object>) appsArray.GetValue(pranayama);
-			Dictionary<string , object> featureDict = (Dictionary<string,object>) dict["features"];
-			
-			
-			if(featureDict.ContainsKey(key) )
-			{
-				features = JsonWriter.Serialize(featureDict[key]);
+			if (pranayama >= 0) {
+				Dictionary<string , object> dict = (Dictionary<string, object>) appsArray.GetValue(pranayama);
+				Dictionary<string , object> featureDict = (Dictionary<string,object>) dict["features"];
+				
+				
+				if(featureDict.ContainsKey(key) )
+				{
+					features = JsonWriter.Serialize(featureDict[key]);
+				}
 			}
 			
 		}

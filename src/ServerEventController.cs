@@ -75,13 +75,13 @@ public class ServerEventController : MonoBehaviour
 		}
 
 		/// <summary>
-		/// Parses a feature payload; a missing section falls back to that section's cached copy.
-		/// Ends by broadcasting finishStartingApplication and removePanelCompletly whichever branch
-		/// ran.
+		/// Parses a feature payload; a missing section, or a missing payload, falls back to that
+		/// section's cached copy. Ends by broadcasting finishStartingApplication and
+		/// removePanelCompletly whichever branch ran.
 		/// </summary>
 		public void applyThisFeature(string data)
 		{
-			Dictionary<string, object> collectOfData = JsonFx.Json.JsonReader.Deserialize<Dictionary<string, object>>(data);
+			Dictionary<string, object> collectOfData = data != null ? JsonFx.Json.JsonReader.Deserialize<Dictionary<string, object>>(data) : new Dictionary<string, object>();
 
 			if(collectOfData.ContainsKey("symptom_details"))
 			{

@@ -45,16 +45,26 @@ public class CourseTests
 		Assert.Equal("Stress", lib.getLastPerformedSession().name);
 		Assert.Equal(0, UserOptionsManager.sharedManager.workoutLevel);
 		Assert.Equal(0, UserOptionsManager.sharedManager.workoutPattern_course);
-		// Features with no courses and no custom session: the app starts with no session, and Begin does nothing.
+		// A stored login with no pranayama app gives no features, so no courses, and no custom session:
+		// the app starts with no session, and Begin does nothing.
 		Harness.StartApp(() =>
 		{
 			Harness.Api("set_preferences", ", \"prefs\":\"{ \\\"custom_courses\\\":\\\"\\\"}\"");
-			PlayerPrefs.SetString("login_info", PlayerPrefs.GetString("login_info").Replace("symptom_details", "none"));
+			PlayerPrefs.SetString("login_info", PlayerPrefs.GetString("login_info").Replace("\"pranayama\"", "\"other\""));
 		});
 		Assert.Empty(lib.symptomSessions());
 		Assert.Null(lib.getLastPerformedSession());
 		Harness.Run("send Application loadSurveyAnswers -1\nsend Application beginButtonWasSelected\nwait 1");
 		Assert.Equal(WorkoutProcessingState.idle, Harness.Find("Application").GetComponent<WorkoutProcessor>().processingState);
+		// Offline, from that stored login alone, too.
+		string server = Harness.Server();
+		Environment.SetEnvironmentVariable("UNITY_WWW_BASE", "http://127.0.0.1:9");
+		try
+		{
+			Harness.Load(1, true);
+			Assert.True(Harness.Until(() => Harness.output.ToString().Contains("application-start")));
+		}
+		finally { Environment.SetEnvironmentVariable("UNITY_WWW_BASE", server); }
 	}
 
 	[Fact]
