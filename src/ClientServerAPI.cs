@@ -227,10 +227,11 @@ public class ClientServerAPI : MonoBehaviour
 		// Set the always valid installation id for PRANAYAMA Android
 		PlayerPrefs.SetString("prana_instanceid", uid);
 
-		string json = "{ \"install_guid\":\"" + uid + "\", \"email\":\""+ email + "\", \"password\":\""+ password+"\"}";
+		// The values are written as JSON strings and sent as UTF-8, so quotes, backslashes and
+		// letters outside ASCII reach the server as typed.
+		string json = "{ \"install_guid\":" + JsonWriter.Serialize(uid) + ", \"email\":"+ JsonWriter.Serialize(email) + ", \"password\":"+ JsonWriter.Serialize(password)+"}";
 		
-		ASCIIEncoding encoding = new ASCIIEncoding();
-		WWW interwebs = new WWW(loginURL, encoding.GetBytes(json));
+		WWW interwebs = new WWW(loginURL, Encoding.UTF8.GetBytes(json));
 		
 		float time = 0.0f;
 		float checkTime = 10.0f;

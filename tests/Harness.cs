@@ -15,6 +15,7 @@ public static class Harness
 {
 	public const string Email = "maya.lind@lakeside.example", Password = "exhale42";
 	public const string NoAppEmail = "tom.berg@northgate.example", NoAppPassword = "inhale7";
+	public const string QuoteEmail = "ines.moreau@lakeside.example", QuotePassword = "sé\"cret\\7";
 	static Process server_;
 	public static StringWriter output = new StringWriter();
 

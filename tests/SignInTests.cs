@@ -40,6 +40,12 @@ public class SignInTests
 		Assert.Equal("Your subscription time has run out.", Harness.Text("loginPanel/errorText"));
 		Assert.Contains(Harness.Email, PlayerPrefs.GetString("login_info"));
 		Assert.Equal("exhale42", PlayerPrefs.GetString("password"));
+
+		// A password with a quote, a backslash and a letter outside ASCII reaches the server as typed.
+		Harness.Load(0);
+		Harness.Run("type loginPanel/userNameField " + Harness.QuoteEmail + "\ntype loginPanel/passwordField " + Harness.QuotePassword + "\nsend loginPanel loginWasPressed");
+		Assert.True(Harness.Until(() => Active("loginPanel/errorText")));
+		Assert.Equal("Your subscription time has run out.", Harness.Text("loginPanel/errorText"));
 	}
 
 	[Fact]
