@@ -424,9 +424,9 @@ public class ClientServerAPI : MonoBehaviour
 	
 	private IEnumerator pranayamaSetPreferencesCoroutine(string preferences, finishedRequest success, attemptReturnedError error)
 	{
-		string postedJson = "{ \"session_id\":\"" + session_id_ + "\", \"app\":\"pranayama\", \"prefs\":\"" + stringWithinAString(preferences) + "\"}";
-		ASCIIEncoding encoding = new ASCIIEncoding();
-		WWW interwebs = new WWW(setPreferencesURL, encoding.GetBytes(postedJson));
+		// The preferences go as one JSON string, every quote and backslash escaped, in UTF-8.
+		string postedJson = "{ \"session_id\":\"" + session_id_ + "\", \"app\":\"pranayama\", \"prefs\":" + JsonWriter.Serialize(preferences) + "}";
+		WWW interwebs = new WWW(setPreferencesURL, Encoding.UTF8.GetBytes(postedJson));
 		
 		yield return interwebs;	
 		

@@ -334,15 +334,16 @@ public class ServerEventController : MonoBehaviour
 		{
 			string username = clientScript.getUsername();
 
-			// custom_courses is quoted here as a string, while postWorkoutSurveyComplete writes it
-			// unquoted.
+			// custom_courses is written here as a JSON string, its quotes and backslashes escaped,
+			// while postWorkoutSurveyComplete writes it unquoted. Numbers use the invariant culture's
+			// point.
 			string serializedData = "{ "
 				+ "\"opacity_focus\":\"" + UserOptionsManager.sharedManager.opacityFocus + "\", "
-				+ "\"opacity\":" + UserOptionsManager.sharedManager.anatomicalOpacity + ", "
-				+ "\"custom_courses\":\"" + UserOptionsManager.sharedManager.customSessions + "\", "
+				+ "\"opacity\":" + UserOptionsManager.sharedManager.anatomicalOpacity.ToString(System.Globalization.CultureInfo.InvariantCulture) + ", "
+				+ "\"custom_courses\":" + JsonWriter.Serialize(UserOptionsManager.sharedManager.customSessions) + ", "
 				+ "\"music_style\":\"" + UserOptionsManager.sharedManager.musicStyle + "\", "
-				+ "\"bg_vol\":" + UserOptionsManager.sharedManager.backgroundVolume +  ", "
-				+ "\"fg_vol\":" + UserOptionsManager.sharedManager.foregroundVolume + ", "
+				+ "\"bg_vol\":" + UserOptionsManager.sharedManager.backgroundVolume.ToString(System.Globalization.CultureInfo.InvariantCulture) +  ", "
+				+ "\"fg_vol\":" + UserOptionsManager.sharedManager.foregroundVolume.ToString(System.Globalization.CultureInfo.InvariantCulture) + ", "
 				+ "\"language\":\"" + UserOptionsManager.sharedManager.language + "\"}";
 
 			// Cached under username + "_pref_cachepranayama", which finishedSettingPrefs clears.
@@ -410,11 +411,11 @@ public class ServerEventController : MonoBehaviour
 
 			string serializedData = "{ "
 				+ "\"opacity_focus\":\"" + UserOptionsManager.sharedManager.opacityFocus + "\", "
-				+ "\"opacity\":" + UserOptionsManager.sharedManager.anatomicalOpacity + ", "
+				+ "\"opacity\":" + UserOptionsManager.sharedManager.anatomicalOpacity.ToString(System.Globalization.CultureInfo.InvariantCulture) + ", "
 				+ "\"custom_courses\":" + UserOptionsManager.sharedManager.customSessions + ", "
 				+ "\"music_style\":\"" + UserOptionsManager.sharedManager.musicStyle + "\", "
-				+ "\"bg_vol\":" + UserOptionsManager.sharedManager.backgroundVolume +  ", "
-				+ "\"fg_vol\":" + UserOptionsManager.sharedManager.foregroundVolume + ", "
+				+ "\"bg_vol\":" + UserOptionsManager.sharedManager.backgroundVolume.ToString(System.Globalization.CultureInfo.InvariantCulture) +  ", "
+				+ "\"fg_vol\":" + UserOptionsManager.sharedManager.foregroundVolume.ToString(System.Globalization.CultureInfo.InvariantCulture) + ", "
 				+ "\"language\":\"" + UserOptionsManager.sharedManager.language + "\"}";
 
 			string start = PlayerPrefs.GetString("workoutStartTime", string.Empty);

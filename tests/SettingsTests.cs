@@ -21,6 +21,7 @@ public class SettingsTests
 	{
 		Harness.StartApp();
 		string before = Prefs();
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
 		try
 		{
 			Harness.Run("send Application didCloseWarningPopupMessage\nsend Application loadSurveyAnswers -1\nsend Application beginButtonWasSelected\nwait 1\nsend Notifications/menu didSelectMusic");
@@ -46,6 +47,7 @@ public class SettingsTests
 			Tap("languageDidSelectRightButton");
 			Assert.Equal("english", Harness.Text(M + "/languageValue"));
 			Assert.Equal("Music", Harness.Text(M + "/musicText"));
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE"); // a comma for the decimal point
 			Tap("fgVolumeDidSelectLeft");
 			Tap("bgVolumeDidSelectLeft");
 			Assert.Equal(0.9f, Harness.Find(M + "/foregroundVol").GetComponent<UISlider>().Value, 3);
@@ -54,7 +56,7 @@ public class SettingsTests
 			Harness.Run("send Application languageDidChange klingon");
 			Assert.Equal("english", UserOptionsManager.sharedManager.language);
 		}
-		finally { Put(before); }
+		finally { Put(before); System.Globalization.CultureInfo.CurrentCulture = culture; }
 	}
 
 	[Fact]
@@ -66,15 +68,16 @@ public class SettingsTests
 		{
 			Put("{ \"opacity_focus\":\"anatomical\", \"opacity\":1, \"custom_courses\":\"\", \"music_style\":\"Classical\", \"bg_vol\":1, \"fg_vol\":1, \"language\":\"english\"}");
 			Harness.StartApp();
-			// With no custom courses the client sends "custom_courses":"""", which a start must read as none.
+			// With no custom courses the client sends "custom_courses":"\"\"", which a start must read as none.
 			Harness.Run("send Application musicStyleDidChange Nature\nwait 1");
-			Assert.Contains("\"custom_courses\":\"\"\"\"", Prefs());
+			Assert.Contains("\"custom_courses\":\"\\\"\\\"\"", Prefs());
 			Harness.StartApp(); // fresh data folder: everything below comes from the server
 			Assert.Equal("Nature", UserOptionsManager.sharedManager.musicStyle);
 			Assert.Empty(WorkoutSessionLibrary.sharedManager.customSessions());
 			// A saved custom course is sent with the preferences and comes back into the library.
 			WorkoutSessionLibrary.sharedManager.createNewSession("Evening");
 			Harness.Run("wait 1");
+			Assert.Equal(UserOptionsManager.sharedManager.customSessions, JsonFx.Json.JsonReader.Deserialize<System.Collections.Generic.Dictionary<string, object>>(Prefs())["custom_courses"]); // sent as JSON
 			Harness.StartApp();
 			Assert.Equal("Nature", UserOptionsManager.sharedManager.musicStyle);
 			Assert.Contains("\"scratch_name\":\"Evening\"", UserOptionsManager.sharedManager.customSessions);
