@@ -820,26 +820,4 @@ public class ClientServerAPI : MonoBehaviour
 		}
 		return exerciseCount;
 	}
-	
-	private string stringWithinAString(string inception)
-	{
-		string innerString = string.Empty;
-		for(int i = 0; i < inception.Length; i++)
-		{
-			if(inception[i] != '"')
-			{
-				innerString += inception[i];
-			}
-			else if( ((i-1) < 0)  ||   ((i-1) >= 0 && inception[i-1] != '\\') )//if AbcD"efg, add \" to string;
-			{
-				innerString += '\\';
-				innerString += '"';
-			}
-			else if(((i-1) >= 0 && inception[i-1] == '\\'))//if so Jjj\"iii, add " to string
-			{
-				innerString += '"';
-			}
-		}
-		return innerString;
-	}
 }
