@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's WWW: a GET or POST in the background with one shared HttpClient.
 // UNITY_WWW_BASE (e.g. http://127.0.0.1:8765) replaces the scheme, host and port of http(s) URLs;
-// file:// URLs read the local file. A coroutine that yields a WWW waits until isDone.
+// file:// URLs read the local file. A coroutine that yields a WWW waits until isDone, which
+// turns true no sooner than the frame after the one that made the request.
 using System;
 using System.IO;
 using System.Net.Http;
@@ -16,6 +17,7 @@ namespace UnityEngine
 		static readonly HttpClient client = new HttpClient();
 		internal static int pending;
 		volatile bool done;
+		readonly int frame_ = Engine.frame;
 		string error_;
 		byte[] bytes_;
 		Texture2D texture_;
@@ -65,7 +67,7 @@ namespace UnityEngine
 			return baseUrl.TrimEnd('/') + new Uri(url).PathAndQuery;
 		}
 
-		public bool isDone { get { return done; } }
+		public bool isDone { get { return done && Engine.frame > frame_; } }
 		public string error { get { return done ? error_ : null; } }
 		public byte[] bytes { get { return done && bytes_ != null ? bytes_ : new byte[0]; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
