@@ -504,6 +504,12 @@ public class WorkoutSessionLibrary {
 		
 		// add our symptom back end to itself
 		this.symptomBackEnd_.Add(symptom);
+		
+		// Once initialized, initStockSessions does not run again, so the course joins the visible
+		// list here, at the level the timing option selects.
+		if ( this.initialized_ ) {
+			this.symptomSessions_.Add(symptom[new string[] { "beginner", "intermediate", "advanced" }[UserOptionsManager.sharedManager.workoutTiming_course]]);
+		}
 	}
 	
 	// load user-generated custom sessions

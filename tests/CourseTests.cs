@@ -16,6 +16,22 @@ public class CourseTests
 		Harness.StartApp();
 		WorkoutSessionLibrary lib = WorkoutSessionLibrary.sharedManager;
 		Assert.Equal(new[] { "Stress", "Sleep" }, lib.symptomSessions().Select(s => s.name));
+		// The menu opened while the preferences are still on their way (a server that never answers):
+		// the stored login's courses join the library when the request fails.
+		System.Net.Sockets.TcpListener silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		silent.Start();
+		string server = Harness.Server();
+		PlayerPrefs.SetString("pref_last_modified", string.Empty);
+		Environment.SetEnvironmentVariable("UNITY_WWW_BASE", "http://127.0.0.1:" + ((System.Net.IPEndPoint)silent.LocalEndpoint).Port);
+		try
+		{
+			Harness.Load(1, true);
+			Harness.Run("send Notifications/menuBar didSelectMenuTitle\nwait 1");
+			silent.Stop();
+			Assert.True(Harness.Until(() => Harness.output.ToString().Contains("application-start")));
+		}
+		finally { Environment.SetEnvironmentVariable("UNITY_WWW_BASE", server); }
+		Assert.Equal(new[] { "Stress", "Sleep" }, lib.symptomSessions().Select(s => s.name));
 		// The advanced Sleep course: 4:7:8 with 10 s pause for 4 reps, then 5:5:5:5.
 		lib.updateSessionFromNameAndDifficulty("advanced");
 		UserOptionsManager.sharedManager.workoutLevel = 1;
@@ -57,7 +73,6 @@ public class CourseTests
 		Harness.Run("send Application loadSurveyAnswers -1\nsend Application beginButtonWasSelected\nwait 1");
 		Assert.Equal(WorkoutProcessingState.idle, Harness.Find("Application").GetComponent<WorkoutProcessor>().processingState);
 		// Offline, from that stored login alone, too.
-		string server = Harness.Server();
 		Environment.SetEnvironmentVariable("UNITY_WWW_BASE", "http://127.0.0.1:9");
 		try
 		{
