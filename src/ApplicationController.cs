@@ -232,7 +232,7 @@ public class ApplicationController : MonoBehaviour
     
     public System.Collections.IEnumerator activateSession(WorkoutSession s) {
         activeSession = s;
-        yield return (object)0;
+        yield return 0;
     }
     
     void didCloseWarningPopupMessage()

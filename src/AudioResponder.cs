@@ -535,7 +535,7 @@ public class AudioResponder : MonoBehaviour
             source.playOnAwake = false;
             
             // give this source the highest priority
-            source.priority = (int)0.0f;
+            source.priority = 0;
             
             // control left to right panning, maybe in the future
             // 0.0 is default mono, -1.0 is left, 1.0 is right

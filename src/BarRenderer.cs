@@ -168,7 +168,7 @@ public class BarRenderer  {
 			line.a.x = adjust;
 
 			// A zero total duration makes every fraction NaN or infinite.
-			float total = (float)exercise_.duration();
+			float total = exercise_.duration();
 			float currentTotal = 0f;
 
 			foreach(WorkoutStep iter in exercise_.steps) {

@@ -99,7 +99,7 @@ public class Bootstrap : MonoBehaviour
 					if((timeSpentOnWWW < 1.99f) && (www.isDone) && (www.error == null) && (!www.text.Contains(("<html>"))) && (!isErrorImage(www.texture)))
 					{
 						remoteMessaging.SetActive(true);
-						remoteMessaging.renderer.material.mainTexture = (Texture)www.texture;
+						remoteMessaging.renderer.material.mainTexture = www.texture;
 						
 						PlayerPrefs.SetString("last_ad_date_" + appName,System.DateTime.UtcNow.ToString(System.Globalization.CultureInfo.InvariantCulture));
 					}

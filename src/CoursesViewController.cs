@@ -496,7 +496,7 @@ public class CoursesViewController : MonoBehaviour
 				// Repetitions fill the chosen minutes with whole cycles, rounded up. For example,
 				// 5 minutes at a 6.25 s cycle gives 300 / 6.25 = 48. At 6.4 s, 46.875 rounds up to
 				// 47.
-				float reps = sessionList_[levelIdx_ - symptomCount].exercises[i].selectedDuration * 60.0f / (float)sessionList_[levelIdx_ - symptomCount].exercises[i].duration();
+				float reps = sessionList_[levelIdx_ - symptomCount].exercises[i].selectedDuration * 60.0f / sessionList_[levelIdx_ - symptomCount].exercises[i].duration();
 				sessionList_[levelIdx_ - symptomCount].exercises[i].repetitions = (int)Mathf.Ceil(reps);
 			}
 			
@@ -545,16 +545,16 @@ public class CoursesViewController : MonoBehaviour
 		for (int i = 0; (i < ex.steps.Count) && (val == -1); i ++)
 		{
 			if ((type == "inhale") && (ex.steps[i] is InhaleActivity)){
-				val = (int)ex.steps[i].ratio;
+				val = ex.steps[i].ratio;
 			}
 			else if ((type == "inhaleretain") && (ex.steps[i] is InhaleRetainActivity)){
-				val = (int)ex.steps[i].ratio;
+				val = ex.steps[i].ratio;
 			}
 			else if ((type == "exhale") && (ex.steps[i] is ExhaleActivity)){
-				val = (int)ex.steps[i].ratio;
+				val = ex.steps[i].ratio;
 			}
 			else if ((type == "exhaleretain") && (ex.steps[i] is ExhaleRetainActivity)){
-				val = (int)ex.steps[i].ratio;
+				val = ex.steps[i].ratio;
 			}
 		}
 		return val;
@@ -758,7 +758,7 @@ public class CoursesViewController : MonoBehaviour
 		
 			durIdx = indexForStringInList(sessionList_[levelIdx_ - symptomCount].exercises[exerciseIdx_].selectedDuration.ToString(), customDurations_);
 		
-			customDurationLabel.Text = customDurations_[durIdx].ToString() + " " + activeLanguage_.minutes;
+			customDurationLabel.Text = customDurations_[durIdx] + " " + activeLanguage_.minutes;
 			
 			if (activeLanguage_.languageName == "english")
 			{
@@ -769,7 +769,7 @@ public class CoursesViewController : MonoBehaviour
 
 			pauseIdx = indexForStringInList(sessionList_[levelIdx_ - symptomCount].exercises[exerciseIdx_].pauseDuration.ToString(), customPauseDurations_);
 		
-			customPauseLabel.Text = customPauseDurations_[pauseIdx].ToString() + " sec";
+			customPauseLabel.Text = customPauseDurations_[pauseIdx] + " sec";
 			
 			
 
@@ -872,7 +872,7 @@ public class CoursesViewController : MonoBehaviour
 			for (int i = 0; i < sessionList_[altSessionIdx].exercises[j].steps.Count; i ++)
 			{
 				sessionList_[altSessionIdx].exercises[j].steps[i].duration = sessionList_[altSessionIdx].exercises[j].steps[i].ratio * 1.25f;
-				sessionList_[altSessionIdx].counts =  (int)sessionList_[altSessionIdx].exercises[j].steps[i].ratio;
+				sessionList_[altSessionIdx].counts =  sessionList_[altSessionIdx].exercises[j].steps[i].ratio;
 			}
 		}
 	
@@ -884,7 +884,7 @@ public class CoursesViewController : MonoBehaviour
 				if (levelIdx_ >= symptomCount - 1)
 				{
 					sessionList_[altSessionIdx].exercises[exerciseIdx_].steps[i].duration = sessionList_[altSessionIdx].exercises[exerciseIdx_].steps[i].ratio * 1.25f;
-					sessionList_[altSessionIdx].counts =  (int)sessionList_[altSessionIdx].exercises[exerciseIdx_].steps[i].ratio;
+					sessionList_[altSessionIdx].counts =  sessionList_[altSessionIdx].exercises[exerciseIdx_].steps[i].ratio;
 				}
 			}
 		
@@ -1194,7 +1194,7 @@ public class CoursesViewController : MonoBehaviour
 		customDurationIdx_ = customDurationIdx_ - 1 < 0 ? customDurations_.Count-1 : customDurationIdx_ - 1;
 		
 		// Repetitions are recomputed for the new minutes, rounding up as in menuDidDisappear.
-		float repetitions = float.Parse(customDurations_[customDurationIdx_]) * 60.0f / (float) sessionList_[sessionIdx_].exercises[exerciseIdx_].duration();
+		float repetitions = float.Parse(customDurations_[customDurationIdx_]) * 60.0f / sessionList_[sessionIdx_].exercises[exerciseIdx_].duration();
 		
 		Debug.Log(repetitions);
 		
@@ -1217,7 +1217,7 @@ public class CoursesViewController : MonoBehaviour
 		
 		customDurationIdx_ = customDurationIdx_+1 > (customDurations_.Count-1) ? 0 : customDurationIdx_+1;
 		
-		float repetitions = float.Parse(customDurations_[customDurationIdx_]) * 60.0f / (float) sessionList_[sessionIdx_].exercises[exerciseIdx_].duration();
+		float repetitions = float.Parse(customDurations_[customDurationIdx_]) * 60.0f / sessionList_[sessionIdx_].exercises[exerciseIdx_].duration();
 
 		sessionList_[sessionIdx_].exercises[exerciseIdx_].repetitions = (int)Mathf.Ceil(repetitions); 
 		

@@ -96,7 +96,7 @@ public class DialRenderer {
 			exercisePercentComplete_ = 0f;
 			exercise_ = exercise;
 			
-			float total = (float)exercise_.duration();
+			float total = exercise_.duration();
 			float currentTotal = 0f;
 			
 			pie_.clearPieces();

@@ -214,20 +214,20 @@ public class LoginPanelController : MonoBehaviour {
 	
 	public void removeAllButSplash() {
 		removeAllChildren();
-		((Transform)transform.FindChild("splashBackground")).gameObject.SetActive(true);
+		transform.FindChild("splashBackground").gameObject.SetActive(true);
 	}
 	
 	// utility functions
 	// removes all the children of the Panel
 	void removeAllChildren() {
 		for (int i = 0; i < transform.GetChildCount(); i++) {
-			((Transform)transform.GetChild(i)).gameObject.SetActive(false);
+			transform.GetChild(i).gameObject.SetActive(false);
 		}
 	}
 	
 	public void enableAllChildren() {
 		for (int i = 0; i < transform.GetChildCount(); i++) {
-			((Transform)transform.GetChild(i)).gameObject.SetActive(true);
+			transform.GetChild(i).gameObject.SetActive(true);
 		}
 	}
 	

@@ -155,7 +155,7 @@ public class WorkoutSessionLibrary {
 				float totalCycles;
 				// Repetitions are rounded up so the exercise fills at least the selected minutes.
 				// For 1 minute and a 7-second cycle: 60 / 7 = 8.57, so 9 repetitions.
-				totalCycles = ((float)returnSession.exercises[i].selectedDuration*60.0f)/(float)returnSession.exercises[i].duration();
+				totalCycles = (returnSession.exercises[i].selectedDuration*60.0f)/returnSession.exercises[i].duration();
 				returnSession.exercises[i].repetitions = (int)Mathf.Ceil(totalCycles);
 			}
 		}

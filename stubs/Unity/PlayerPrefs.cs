@@ -24,7 +24,7 @@ namespace UnityEngine
 						foreach (JsonProperty p in doc.RootElement.EnumerateObject())
 						{
 							if (p.Value.ValueKind == JsonValueKind.String) values[p.Name] = p.Value.GetString();
-							else if (p.Value.ValueKind == JsonValueKind.Number) values[p.Name] = p.Value.TryGetInt32(out int i) ? (object)i : (object)p.Value.GetSingle();
+							else if (p.Value.ValueKind == JsonValueKind.Number) values[p.Name] = p.Value.TryGetInt32(out int i) ? (object)i : p.Value.GetSingle();
 						}
 				}
 				return values;
