@@ -295,8 +295,8 @@ public class ApplicationController : MonoBehaviour
     }
     
     /// <summary>
-    /// First half of startup. finishStartingApplication does the rest and is started elsewhere,
-    /// presumably once the server has sent its preferences.
+    /// First half of startup. finishStartingApplication does the rest; ServerEventController
+    /// broadcasts it once the server's features are applied.
     /// </summary>
     public System.Collections.IEnumerator startApplication()
     {
