@@ -519,7 +519,6 @@ public class ClientServerAPI : MonoBehaviour
 	
 	private IEnumerator pranayamaSendEventsCoroutine(string event_, string name_, finishedRequest success, attemptReturnedError error)
 	{
-		string time = DateTime.Now.Year + "-" + DateTime.Now.Month + "-" + DateTime.Now.Day + " " + DateTime.Now.Hour + ":" + DateTime.Now.Minute;
 		string postedJson = "{ \"session_id\":\"" + session_id_ + "\", \"app\":\"pranayama\", \"data\":" + event_ + "}";
 
 		ASCIIEncoding encoding = new ASCIIEncoding();
@@ -789,8 +788,7 @@ public class ClientServerAPI : MonoBehaviour
 
 	public string getPrefsFromCache()
 	{
-		string prefs = PlayerPrefs.GetString("prefs");
-		return prefs;
+		return PlayerPrefs.GetString("prefs");
 	}
 	
 	public void loadFromCache() 

@@ -144,13 +144,10 @@ public class LogViewController : MonoBehaviour {
 					spriteTextObjLog.GetComponent<SpriteText>().renderer.material.color = weekDayColor;
 					
 					
-					SpriteText spriteTextOther = spriteTextObj.GetComponent<SpriteText>();
 					// Blank before day 1 and after the last day; otherwise dayIndex is incremented
 					// and becomes the day number.
-					spriteTextOther.Text = (dayIndex == 0 && startIndex < (int)initialPoint.DayOfWeek) || (dayIndex >= lastPoint.Day) ? string.Empty : (++dayIndex).ToString();
+					spriteTextObj.GetComponent<SpriteText>().Text = (dayIndex == 0 && startIndex < (int)initialPoint.DayOfWeek) || (dayIndex >= lastPoint.Day) ? string.Empty : (++dayIndex).ToString();
 					spriteTextObj.GetComponent<SpriteText>().renderer.material.color = weekDayColor;
-					Color intialColor = weekDayColor;
-
 					
 					if (spriteTextObj.GetComponent<SpriteText>().Text.Length == 0) {
 						
@@ -158,11 +155,11 @@ public class LogViewController : MonoBehaviour {
 							int offset = (int)initialPoint.DayOfWeek - startIndex;
 							newDate = initialPoint.AddDays(-offset);
 							spriteTextObj.GetComponent<SpriteText>().Text = newDate.Day.ToString();
-							spriteTextObj.GetComponent<SpriteText>().renderer.material.color = new Color(intialColor.r, intialColor.g, intialColor.b, 0.2f);
+							spriteTextObj.GetComponent<SpriteText>().renderer.material.color = new Color(weekDayColor.r, weekDayColor.g, weekDayColor.b, 0.2f);
 							string queryString = newDate.Month + "/" + newDate.Day + "/" + newDate.Year;
 							spriteTextObjLog.GetComponent<SpriteText>().Text = information.ContainsKey(queryString) ? Convert.ToString(information[queryString]) : string.Empty;
 						} else if (dayIndex >= lastPoint.Day) {
-							spriteTextObj.GetComponent<SpriteText>().renderer.material.color = new Color(intialColor.r, intialColor.g, intialColor.b, 0.2f);
+							spriteTextObj.GetComponent<SpriteText>().renderer.material.color = new Color(weekDayColor.r, weekDayColor.g, weekDayColor.b, 0.2f);
 							spriteTextObj.GetComponent<SpriteText>().Text = otherMonthIndex.ToString();
 							newDate = lastPoint.AddDays(otherMonthIndex);
 							string queryString = newDate.Month + "/" + newDate.Day + "/" + newDate.Year;
@@ -171,7 +168,7 @@ public class LogViewController : MonoBehaviour {
 						}
 						
 					} else {
-						spriteTextObj.GetComponent<SpriteText>().renderer.material.color = new Color(intialColor.r, intialColor.g, intialColor.b, 1);
+						spriteTextObj.GetComponent<SpriteText>().renderer.material.color = new Color(weekDayColor.r, weekDayColor.g, weekDayColor.b, 1);
 						
 						// dayIndex was already incremented for this cell, so one day is subtracted
 						// to get its date.

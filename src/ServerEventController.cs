@@ -368,9 +368,7 @@ public class ServerEventController : MonoBehaviour
 		/// </summary>
 		private void appIsReady()
 		{
-			string deviceString = string.Empty;
-
-			deviceString = "win";
+			string deviceString = "win";
 
 			string username = clientScript.getUsername();
 			string cache = PlayerPrefs.GetString(username + "_event_cache", string.Empty);

@@ -9,8 +9,6 @@ public class WorkoutDescriptionResponder : MonoBehaviour {
 	}
 
     private void workoutDidChange(Workout ev) {
-        LanguagePack language = ((ApplicationController)GameObject.Find("Application").GetComponent("ApplicationController")).activeLanguage;
-        
         // The description fades in at 0.6 at once, even when ev is null or the name is empty.
         iTween.FadeTo(gameObject, iTween.Hash("alpha", 0.6f, "time", 0f));
         if(ev != null) {
