@@ -11,13 +11,13 @@ public static class BresenhamLine {
 	}
 	
 	/// <summary>
-	/// Bresenham line with thickness. x is reused as the span width: thick divided by cos (mostly
+	/// Bresenham line with thickness. The span width is thick divided by cos (mostly
 	/// horizontal) or sin (mostly vertical) of the slope angle, at least 1. At 45 degrees, thick 2
 	/// gives width 2.
 	/// </summary>
 	public static void drawLineOnTexture(Texture2D texture, int x1, int y1, int x2, int y2, Color color, int thick) 
 	{
-	        int x, y, dx, dy, dx2, dy2, error;
+	        int width, y, dx, dy, dx2, dy2, error;
 	 
 	        dx = Mathf.Abs(x2 - x1);
 	        dy = Mathf.Abs(y2 - y1);
@@ -26,23 +26,23 @@ public static class BresenhamLine {
 	        {
 	                if(dx == 0 && dy == 0)
 	                {
-	                        x = 1;
+	                        width = 1;
 	                }
 	                else
 	                {
 	                        double cossin = Mathf.Cos(Mathf.Atan2((float)dy, (float)dx));
 	                        if(cossin != 0)
 	                        {
-	                                x = (int)(thick / cossin);
+	                                width = (int)(thick / cossin);
 	                        }
 	                        else 
 	                        {
-	                                x = 1;
+	                                width = 1;
 	                        }
 	 
-	                        if(x == 0)
+	                        if(width == 0)
 	                        {
-	                                x = 1;
+	                                width = 1;
 	                        }
 	                }
 	                        // Mostly-horizontal case. It steps along x from the lower end and
@@ -67,9 +67,9 @@ public static class BresenhamLine {
 	                                xs[2] = 1;
 	                                xs[3] = x2;
 	                        }
-	                        int beginy = xs[1] - x/2;
+	                        int beginy = xs[1] - width/2;
 	                        int endy;
-	                        for(y = beginy, endy = beginy + x; y < endy; y++)
+	                        for(y = beginy, endy = beginy + width; y < endy; y++)
 	                        {
 								// Pixels that are already fully opaque are left alone, so earlier
 								// opaque strokes win.
@@ -92,8 +92,8 @@ public static class BresenhamLine {
 	                                                xs[1]++;
 	                                                error += dx2;
 	                                        }
-	                                        beginy = xs[1] - (x/2);
-	                                        for(y = beginy, endy = beginy + x; y < endy; y++)
+	                                        beginy = xs[1] - (width/2);
+	                                        for(y = beginy, endy = beginy + width; y < endy; y++)
 	                                        {
 	                                               	if(texture.GetPixel(xs[0], y).a != 1.0f)
 														texture.SetPixel(xs[0], y, color);
@@ -114,8 +114,8 @@ public static class BresenhamLine {
 	                                                xs[1]--;
 	                                                error += dx2;
 	                                        }
-	                                        beginy = xs[1] - (x/2);
-	                                        for(y = beginy, endy = beginy + x; y < endy; y++)
+	                                        beginy = xs[1] - (width/2);
+	                                        for(y = beginy, endy = beginy + width; y < endy; y++)
 	                                        {
 	                                               	if(texture.GetPixel(xs[0], y).a != 1.0f)
 														texture.SetPixel(xs[0], y, color);
@@ -128,16 +128,16 @@ public static class BresenhamLine {
 	                double cossin = Mathf.Sin(Mathf.Atan2((float)dy, (float)dx));
 	                if(cossin != 0)
 	                {
-	                        x = (int)(thick / cossin);
+	                        width = (int)(thick / cossin);
 	                }
 	                else
 	                {
-	                        x = 1;
+	                        width = 1;
 	                }
 	 
-	                if(x == 0)
+	                if(width == 0)
 	                {
-	                        x = 1;
+	                        width = 1;
 	                }
 
 			// Mostly-vertical case: the same scheme with x and y swapped, painting horizontal
@@ -145,71 +145,71 @@ public static class BresenhamLine {
 			error = 2 * dx - dy;
 			dx2 = 2 * dx;
 			dy2 = 2 * (dx - dy);
-			int[] widths = new int[4];
+			int[] ys = new int[4];
 			if(y1 > y2)
 			{
-				widths[0] = y2;
-				widths[1] = x2;
-				widths[2] = y1;
-				widths[3] = -1;
+				ys[0] = y2;
+				ys[1] = x2;
+				ys[2] = y1;
+				ys[3] = -1;
 			}
 			else
 			{
-				widths[0] = y1;
-				widths[1] = x1;
-				widths[2] = y2;
-				widths[3] = 1;
+				ys[0] = y1;
+				ys[1] = x1;
+				ys[2] = y2;
+				ys[3] = 1;
 			}
-			int begin = widths[1] - x/2;
+			int begin = ys[1] - width/2;
 			int end;
-			for(y = begin, end = begin + x; y < end; y++)
+			for(y = begin, end = begin + width; y < end; y++)
 			{
-				if(texture.GetPixel(y, widths[0]).a != 1.0f)
-					texture.SetPixel(y, widths[0], color);
+				if(texture.GetPixel(y, ys[0]).a != 1.0f)
+					texture.SetPixel(y, ys[0], color);
 			}
-			if((x2 - x1) * widths[3] > 0)
+			if((x2 - x1) * ys[3] > 0)
 			{
-				while(widths[0] < widths[2])
+				while(ys[0] < ys[2])
 				{
-					widths[0]++;
+					ys[0]++;
 					if(error < 0)
 					{
 						error += dx2;
 					}
 					else
 					{
-						widths[1]++;
+						ys[1]++;
 						error += dy2;
 					}
-					begin = widths[1] - x/2;
-					for(y = begin, end = begin + x; y < end; y++)
+					begin = ys[1] - width/2;
+					for(y = begin, end = begin + width; y < end; y++)
 					{
-						if(texture.GetPixel(y, widths[0]).a != 1.0f)
+						if(texture.GetPixel(y, ys[0]).a != 1.0f)
 						{
-							texture.SetPixel(y, widths[0], color);
+							texture.SetPixel(y, ys[0], color);
 						}
 					}
 				}
 			}
 			else
 			{
-				while(widths[0] < widths[2])
+				while(ys[0] < ys[2])
 				{
-					widths[0]++;
+					ys[0]++;
 					if(error < 0)
 					{
 						error += dx2;
 					}
 					else
 					{
-						widths[1]--;
+						ys[1]--;
 						error += dy2;
 					}
-					begin = widths[1] - x/2;
-					for(y = begin, end = begin + x; y < end; y++)
+					begin = ys[1] - width/2;
+					for(y = begin, end = begin + width; y < end; y++)
 					{
-						if(texture.GetPixel(y, widths[0]).a != 1.0f)
-							texture.SetPixel(y, widths[0], color);
+						if(texture.GetPixel(y, ys[0]).a != 1.0f)
+							texture.SetPixel(y, ys[0], color);
 					}
 				}
 			}

@@ -1046,10 +1046,10 @@ public class CoursesViewController : MonoBehaviour
 	/// <summary>
 	/// Disabled buttons are dimmed to half alpha as well as made unresponsive.
 	/// </summary>
-	private void enableUIButtonAtGameObject(UIButton obj, bool enable)
+	private void enableUIButtonAtGameObject(UIButton button, bool enable)
 	{
-		obj.enabled = enable;
-		obj.renderer.material.color = new Color (0.5f, 0.5f, 0.5f, enable ? 1.0f : 0.5f);
+		button.enabled = enable;
+		button.renderer.material.color = new Color (0.5f, 0.5f, 0.5f, enable ? 1.0f : 0.5f);
 	}
 
 	/// <summary>

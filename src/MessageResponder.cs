@@ -8,12 +8,12 @@ public class MessageResponder : MonoBehaviour {
 
     void OnMouseDown() {
         if (PlayerPrefs.GetString("login_info", string.Empty) != string.Empty) {
-            Dictionary<string, object> obj = JsonFx.Json.JsonReader.Deserialize<Dictionary<string, object>>(PlayerPrefs.GetString("login_info", string.Empty));
+            Dictionary<string, object> loginInfo = JsonFx.Json.JsonReader.Deserialize<Dictionary<string, object>>(PlayerPrefs.GetString("login_info", string.Empty));
 
             string type = "sub"; // Represents 'subscription' in the API
 
-            if (obj.ContainsKey("organization")) {
-                Dictionary<string, object> orgObj = (Dictionary<string, object>)obj["organization"];
+            if (loginInfo.ContainsKey("organization")) {
+                Dictionary<string, object> orgObj = (Dictionary<string, object>)loginInfo["organization"];
                 // When the login has an organization with a non-empty name, the type becomes the
                 // organization one and the name is appended as the org parameter.
                 if (orgObj.ContainsKey("name") && (orgObj["name"] as string) != string.Empty) {

@@ -17,9 +17,9 @@ public class PauseButtonResponder : MonoBehaviour
         initialY_ = transform.position.y;
         
         // The button starts fully transparent and disabled until a workout begins.
-        Color tmp = renderer.materials[0].color;
-        tmp = new Color(tmp.r, tmp.g, tmp.b, 0.0f);
-        renderer.materials[0].color = tmp;
+        Color initialColor = renderer.materials[0].color;
+        initialColor = new Color(initialColor.r, initialColor.g, initialColor.b, 0.0f);
+        renderer.materials[0].color = initialColor;
         
         ((UIButton)GetComponent(typeof(UIButton))).controlIsEnabled = false;
         fadeOutDidComplete();

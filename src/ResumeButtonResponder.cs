@@ -25,15 +25,15 @@ public class ResumeButtonResponder : MonoBehaviour {
     /// height.
     /// </summary>
     private void menuPreparingToAppear() {
-        Vector3 startUpPosition = transform.position;
-        startUpPosition.y = -10f;
-        transform.position = startUpPosition;
+        Vector3 pos = transform.position;
+        pos.y = -10f;
+        transform.position = pos;
     }
 
     private void menuPreparingToDisappear() {
-        Vector3 shutDownPosition = transform.position;
-        shutDownPosition.y = initialY_;
-        transform.position = shutDownPosition;
+        Vector3 pos = transform.position;
+        pos.y = initialY_;
+        transform.position = pos;
     }
 
     private void skinDidChange(AppSkin skin) {
@@ -46,9 +46,9 @@ public class ResumeButtonResponder : MonoBehaviour {
     private void workoutDidPause(Workout ev) {
         ((UIButton)GetComponent("UIButton")).controlIsEnabled = true;
         iTween.FadeTo(gameObject, iTween.Hash("alpha", 1f, "time", 0.35f));
-        Vector3 startUpPosition = transform.position;
-        startUpPosition.y = initialY_;
-        transform.position = startUpPosition;
+        Vector3 pos = transform.position;
+        pos.y = initialY_;
+        transform.position = pos;
 
     }
     /// <summary>
@@ -58,14 +58,14 @@ public class ResumeButtonResponder : MonoBehaviour {
     private void workoutDidResume(Workout ev) {
         ((UIButton)GetComponent("UIButton")).controlIsEnabled = false;
         iTween.FadeTo(gameObject, iTween.Hash("alpha", 0f, "time", 0.35f, "oncomplete", "fadeOutDidComplete", "oncompletetarget", gameObject));
-        Vector3 shutDownPosition = transform.position;
-        shutDownPosition.y = -10f;
-        transform.position = shutDownPosition;
+        Vector3 pos = transform.position;
+        pos.y = -10f;
+        transform.position = pos;
     }
     private void workoutDidEnd(Workout ev) {
-        Vector3 startUpPosition = transform.position;
-        startUpPosition.y = initialY_;
-        transform.position = startUpPosition;
+        Vector3 pos = transform.position;
+        pos.y = initialY_;
+        transform.position = pos;
         ((UIButton)GetComponent("UIButton")).controlIsEnabled = false;
         iTween.FadeTo(gameObject, iTween.Hash("alpha", 0, "time", 0.6f, "oncomplete", "fadeOutDidComplete", "oncompletetarget", gameObject));
     }

@@ -17,15 +17,15 @@ public class StopButtonResponder : MonoBehaviour {
 	}
 
     private void menuPreparingToAppear() {
-        Vector3 startUpPosition = transform.position;
-        startUpPosition.y = -10f;
-        transform.position = startUpPosition;
+        Vector3 pos = transform.position;
+        pos.y = -10f;
+        transform.position = pos;
     }
 
     private void menuPreparingToDisappear() {
-        Vector3 shutDownPosition = transform.position;
-        shutDownPosition.y = initialY_;
-        transform.position = shutDownPosition;
+        Vector3 pos = transform.position;
+        pos.y = initialY_;
+        transform.position = pos;
     }
     private void fadeOutDidComplete() {
     }

@@ -415,10 +415,10 @@ public class WorkoutSessionLibrary {
 	public void addExerciseToSession ( WorkoutSession sess) {
 		// A new exercise defaults to inhale 2, exhale 2 and is added without saving; callers must
 		// persist.
-		WorkoutSession sess2 = this.sessionWithHash( iTween.Hash( "name", string.Empty,
+		WorkoutSession defaultSession = this.sessionWithHash( iTween.Hash( "name", string.Empty,
 						 										  "inhale", 2,
 						 										  "exhale", 2));
-		sess.exercises.Add(sess2.exercises[0]);
+		sess.exercises.Add(defaultSession.exercises[0]);
 	}
 	
 	// from a json object representing courses, as returned by the server

@@ -9,7 +9,7 @@ public class surveyPanelResponder : MonoBehaviour {
 	public UIRadioBtn button3;
 	public UIRadioBtn button4;
 	public UIRadioBtn button5;
-	private int values = 0;
+	private int answerCount = 0;
 
 	private int answerValue_;
 	public int answerValue
@@ -23,7 +23,7 @@ public class surveyPanelResponder : MonoBehaviour {
 	private bool startWorkout;
 	// Use this for initialization
 	void Start () {
-		values = 0;
+		answerCount = 0;
 		startWorkout = true;
 		submitText.Text = GameObject.Find("Application").GetComponent<ApplicationController>().activeLanguage.submit;
 	}
@@ -94,7 +94,7 @@ public class surveyPanelResponder : MonoBehaviour {
 	public void setUpSurvey(int answerNumber_, string questionText_)
 	{
 		questionText.Text = questionText_;
-		values = answerNumber_;
+		answerCount = answerNumber_;
 		// An empty question skips the survey; the phase flag is toggled as if answered, and the
 		// session starts when the skipped survey was the one before it.
 		if(questionText.Text == string.Empty)

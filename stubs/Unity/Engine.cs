@@ -149,8 +149,8 @@ namespace UnityEngine
 			if (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
 			Print("[exception] " + e.GetType().FullName + ": " + e.Message);
 			// the first frame outside the framework: the script's line that threw
-			foreach (string frame in (e.StackTrace ?? "").Split('\n'))
-				if (!frame.TrimStart().StartsWith("at System.")) { Print(frame.TrimEnd()); break; }
+			foreach (string stackLine in (e.StackTrace ?? "").Split('\n'))
+				if (!stackLine.TrimStart().StartsWith("at System.")) { Print(stackLine.TrimEnd()); break; }
 		}
 
 		internal static bool GetKeyDown(KeyCode key) { return keysThisFrame.Contains(key); }
